@@ -1,0 +1,18 @@
+#region
+
+using System.Windows.Controls;
+using Common.Models;
+using GalaSoft.MvvmLight.Messaging;
+using GUI.Annotations;
+using GUI.Messages;
+using Card = Common.Models.Card;
+
+#endregion
+
+namespace GUI {
+    /// <summary>
+    ///     Interaction logic for ForwardConferenceContacts.xaml
+    /// </summary>
+    public partial class ForwardConferenceContacts {
+    }
+}

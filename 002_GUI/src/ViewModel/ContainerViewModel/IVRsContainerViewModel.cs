@@ -1,0 +1,26 @@
+using Common.Concrete;
+using Common.Enums;
+using Common.Models.IVR;
+
+namespace GUI.ViewModel.ContainerViewModel
+{
+    /// <summary>
+    /// IVRs panel, built from the saved layout settings for its element type.
+    /// </summary>
+    public class IVRsContainerViewModel: BaseContainerViewModel<IVRModel>
+    {
+        public IVRsContainerViewModel()
+        {
+            Text = EnumHelper.GetDescription(ControlPanelElement.IVRs);
+            IconBrush = SettingsHelper.Settings.LayoutSettings.GetColor(ElementType);
+            Width = SettingsHelper.Settings.LayoutSettings.GetWidth(ElementType);
+            IsPin = SettingsHelper.Settings.LayoutSettings.GetIsPin(ElementType);
+            // The stored height applies only when pinned; otherwise the panel sizes to its
+            // content.
+            Height = IsPin ? SettingsHelper.Settings.LayoutSettings.GetHeight(ElementType) : "Auto";
+            IsVisible = SettingsHelper.Settings.LayoutSettings.GetVisible(ElementType);
+        }
+
+        public override ControlPanelElement ElementType => ControlPanelElement.IVRs;
+    }
+}

@@ -1,0 +1,26 @@
+using Common.Concrete;
+using Common.Enums;
+using Common.Models.Plugin;
+
+namespace GUI.ViewModel.ContainerViewModel
+{
+    /// <summary>
+    /// Plugins panel, built from the saved layout settings for its element type.
+    /// </summary>
+    public class PluginsContainerViewModel: BaseContainerViewModel<PluginModel>
+    {
+        public PluginsContainerViewModel()
+        {
+            Text = EnumHelper.GetDescription(ControlPanelElement.Plugins);
+            IconBrush = SettingsHelper.Settings.LayoutSettings.GetColor(ElementType);
+            Width = SettingsHelper.Settings.LayoutSettings.GetWidth(ElementType);
+            IsPin = SettingsHelper.Settings.LayoutSettings.GetIsPin(ElementType);
+            // The stored height applies only when pinned; otherwise "Auto" lets the panel fit its
+            // content.
+            Height = IsPin ? SettingsHelper.Settings.LayoutSettings.GetHeight(ElementType) : "Auto";
+            IsVisible = SettingsHelper.Settings.LayoutSettings.GetVisible(ElementType);
+        }
+
+        public override ControlPanelElement ElementType => ControlPanelElement.Plugins;
+    }
+}

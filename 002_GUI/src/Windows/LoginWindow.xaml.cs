@@ -1,0 +1,38 @@
+using System.Windows;
+using System.Windows.Controls;
+using Microsoft.Win32;
+using BLL.Abstract;
+using Autofac;
+using Common.Concrete;
+using System.Windows.Input;
+namespace GUI.Windows
+{
+    /// <summary>
+    /// Interaction logic for LoginWindow.xaml
+    /// </summary>
+    public partial class LoginWindow
+    {
+        private ISettingsHelper _settingsHelper;
+        public LoginWindow ( )
+        {
+            InitializeComponent ( );
+            _settingsHelper = IoC.Instance.Resolve<ISettingsHelper> ( );
+            Title = "Enswitch Client " + _settingsHelper.CurrentVersion;
+        }
+
+        private void Password_OnGotKeyboardFocus ( object sender,
+            KeyboardFocusChangedEventArgs e )
+        {
+            // Selecting everything on focus lets typing replace the whole password; the cast fits
+            // only PasswordBox senders, and any exception is swallowed so focus handling never
+            // fails.
+            try
+            {
+                ( ( PasswordBox )sender ).SelectAll ( );
+            }
+            catch ( System.Exception )
+            {
+            }
+        }
+    }
+}

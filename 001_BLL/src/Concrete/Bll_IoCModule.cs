@@ -99,9 +99,7 @@ namespace BLL.Concrete
             builder.RegisterDecorator<ISettingsHelper>(
                 x => new SettingsHelperLogDecorator(x), "real").SingleInstance();
 
-            // Registered with As rather than under "real", so the decorator below has no matching
-            // named service to wrap.
-            builder.RegisterType<StoredDataHelper>().As<IStoredDataHelper>().SingleInstance();
+            builder.RegisterType<StoredDataHelper>().Named<IStoredDataHelper>("real").SingleInstance();
             builder.RegisterDecorator<IStoredDataHelper>(
                 x => new StoredDataHelperLogDecorator(x), "real").SingleInstance();
 

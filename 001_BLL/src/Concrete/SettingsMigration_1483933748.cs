@@ -15,6 +15,7 @@ namespace BLL.Concrete
     using System.Collections.ObjectModel;
     using System.Linq;
     using System.Net;
+    using TransportType = Ozeki.Network.TransportType;
 
     /// <summary>
     /// Settings migration.

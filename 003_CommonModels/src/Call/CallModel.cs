@@ -124,8 +124,8 @@ namespace Common.Models.Call {
         /// </summary>
         public bool IsSpyEnable {
             get {
-                return SType == Enums.GetDisplayName(Enums.CallType.Phone) ||
-                    DType == Enums.GetDisplayName(Enums.CallType.Phone);
+                return SType == Enums.Enums.GetDisplayName(Enums.CallType.Phone) ||
+                    DType == Enums.Enums.GetDisplayName(Enums.CallType.Phone);
             }
         }
 

@@ -5,7 +5,7 @@ using Common.Annotations;
 using Common.Extensions;
 using Common.Models.Mailbox;
 using RestSharp.Deserializers;
-using MessageFolders = Common.Models.Message.Enums.MessageFolders;
+using MessageFolders = Common.Enums.MessageFolders;
 
 // ReSharper disable InconsistentNaming
 

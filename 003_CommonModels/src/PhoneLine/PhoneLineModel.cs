@@ -1,5 +1,5 @@
 using Common.Models.Drag;
-using Common.Models.Enums;
+using Common.Enums;
 using Newtonsoft.Json;
 using RestSharp.Deserializers;
 using System;

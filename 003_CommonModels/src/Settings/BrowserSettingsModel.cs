@@ -1,5 +1,4 @@
 using Common.Concrete;
-using Common.Properties;
 
 using Ozeki.Camera;
 using Ozeki.Media;

@@ -1,0 +1,9 @@
+namespace BLL.Abstract
+{
+    /// <summary>
+    /// Storage of message files in the message cache folder.
+    /// </summary>
+    public interface IMessageStorageHelper : IStorageHelper
+    {
+    }
+}

@@ -135,10 +135,10 @@ namespace BLL.Concrete
                     return UserSettingsModel.GetInitialSettings();
                 }
 
-                // Entries are matched on AuthUserName; an unknown user gets a blank model, which
+                // Entries are matched on UserName, the name they are saved under; an unknown user gets a blank model, which
                 // still needs default layouts.
                 var userSettings =
-                    settings.FirstOrDefault(x => x.Username == CurrentUser.UserModel.AuthUserName) ??
+                    settings.FirstOrDefault(x => x.Username == CurrentUser.UserModel.UserName) ??
                     new UserSettingsModel();
 
                 // An empty layout list is replaced with defaults so the UI always has at least one

@@ -1,5 +1,6 @@
-// Stand-in for the licensing part of the Ozeki VoIP SDK, which no package registry serves. It never grants
-// a licence: SetLicense accepts no key, so the program keeps running under its own unlicensed limits.
+// Stand-in for the licensing and logging part of the Ozeki VoIP SDK, which no package registry serves, written
+// from this project's callers. It never grants a licence: SetLicense accepts no key, so the program keeps
+// running under its own unlicensed limits.
 namespace Ozeki.Common
 {
     public enum LicenseType
@@ -20,5 +21,16 @@ namespace Ozeki.Common
             LicenseType = LicenseType.Unlicensed;
             return false;
         }
+    }
+
+    /// <summary>Level of a SIP log line (GUI LogEntry).</summary>
+    public enum LogLevel
+    {
+        Trace,
+        Debug,
+        Info,
+        Warn,
+        Error,
+        Fatal
     }
 }

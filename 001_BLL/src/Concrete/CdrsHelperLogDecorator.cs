@@ -30,12 +30,12 @@ namespace BLL.Concrete
         public Task<bool> CheckCdrsListPermissions()
         {
             Logger.Trace(
-                $"Invoking GetCdrsListAsync without params(check permission)");
+                $"Invoking CheckCdrsListPermissions without params");
 
             // The task is returned as it is; the check's own catch means it never faults.
             var result = Instance.CheckCdrsListPermissions();
 
-            Logger.Trace($"Invoked GetCdrsListAsync");
+            Logger.Trace($"Invoked CheckCdrsListPermissions");
 
             return result;
         }

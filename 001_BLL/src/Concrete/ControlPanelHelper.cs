@@ -139,7 +139,7 @@ namespace BLL.Concrete
                         // the time is how long ago the call started.
                         if (call.Start != null)
                             call.History += call.Direction.ToString("G") + " call " +
-                                           TimeHelper.GetDifference(DateTime.Now, TimeHelper.GetFromTimestamp(call.Start.Value)).ToString(@"hh\:mm\:ss") +
+                                           TimeHelper.GetDifference(DateTime.Now, TimeHelper.GetFromTimestamp(call.Start.Value)).ToString(@"hh\:mm\:ss") + " " +
                                            call.Caller + " to " + call.Called;
                         call.IsCanDrag = true;
                         calls.Add(call.CallId, call);
@@ -248,7 +248,7 @@ namespace BLL.Concrete
             }
             else if (call.SType != "")
             {
-                var identifier = $"{call.Called}-{call.CNumber}";
+                var identifier = $"{call.CType}-{call.CNumber}";
                 if (!_featureNames.ContainsKey(identifier))
                 {
                     if (oldCall != null && oldCall.CType == call.CType && oldCall.CNumber == call.CNumber)

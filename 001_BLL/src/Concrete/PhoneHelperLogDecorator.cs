@@ -17,9 +17,9 @@ namespace BLL.Concrete
         }
         public async Task<IEnumerable<PhoneLineModel>> GetPhonesListAsync()
         {
-            Logger.Trace("Invoking GetPhoneLineListAsync without arguments");
+            Logger.Trace("Invoking GetPhonesListAsync without arguments");
             var retVal = await Instance.GetPhonesListAsync();
-            Logger.Trace($"Invoked GetPhoneLineListAsync '{retVal.ToArgument()}'");
+            Logger.Trace($"Invoked GetPhonesListAsync '{retVal.ToArgument()}'");
             return retVal;
         }
 

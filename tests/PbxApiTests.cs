@@ -101,5 +101,100 @@ namespace Tests
             Assert.Equal(new[] { "201" }, features.MailboxList.Select(x => x.Mailbox));
             Assert.Equal(new[] { "*97" }, features.FeatureCodeList.Select(x => x.Code));
         }
+
+        [Fact]
+        public async Task HangUpRedirectAndMakeCallShowInTheNextCallList()
+        {
+            await Login("secret");
+            var callHelper = Resolve<ICallHelper>();
+            var legs = (await callHelper.GetCallsActiveListPanelAsync()).ToList();
+
+            Assert.Equal(200, await callHelper.HangUpCallAsync(legs.First(x => x.CallId == "c1")));
+            Assert.Equal(200, await callHelper.RedirectCallAsync("1700000000.0004", "55", Tags.PatternMenu.GetDisplayName()));
+            Assert.Equal(200, await callHelper.CallsMakeAsync(new MakeCallModel
+            {
+                Snumber = "1001", Cnumber = "800", Stype = Tags.Phoneline.GetDisplayName(), Ctype = Tags.Conference.GetDisplayName()
+            }));
+            Assert.Equal(404, await callHelper.HangUpCallAsync(new CallModel { CallId = "c9", UniqueId = "9.9" }));
+
+            legs = (await callHelper.GetCallsActiveListPanelAsync()).ToList();
+            Assert.DoesNotContain(legs, x => x.CallId == "c1");
+            Assert.Equal("55", legs.Single(x => x.UniqueId == "1700000000.0004").CNumber);
+            Assert.Contains(legs, x => x.SNumber == "1001" && x.CNumber == "800");
+        }
+
+        [Fact]
+        public async Task ClickToCallListsTheUsersLinesAndNumbers()
+        {
+            await Login("secret");
+
+            var phones = await Resolve<IPhoneHelper>().GetPhonesListAsync();
+            var numbers = await Resolve<INumberHelper>().GetNumberPanelListAsync();
+
+            Assert.Contains(phones, x => x.Name == "1001" && x.Owner == CurrentUser.UserModel.Id);
+            Assert.Equal(new[] { "5550100", "5550199" }, numbers.Select(x => x.Number));
+        }
+
+        [Fact]
+        public async Task VoicemailListsFetchesMarksReadCopiesAndDeletes()
+        {
+            await Login("secret");
+            var messageHelper = Resolve<IMessageHelper>();
+            var mailboxes = (await Resolve<IMailboxHelper>().GetMailboxesListAsync()).ToList();
+            var ann = mailboxes.Single(x => x.Mailbox == "201");
+            var support = mailboxes.Single(x => x.Mailbox == "202");
+
+            var inbox = (await messageHelper.GetMessagesListAsync(null, null, ann, MessageFolders.INBOX)).ToList();
+            var voicemail = inbox.Single(x => !x.IsFax);
+            var fax = inbox.Single(x => x.IsFax);
+            Assert.Equal(new[] { "00:00:04", "" }, new[] { voicemail.Duration, fax.Duration });
+            Assert.False(voicemail.IsRead);
+            Assert.Equal(".wav", Path.GetExtension(await messageHelper.GetMessageAsync(ann, MessageFolders.INBOX, voicemail)));
+            var faxFile = await messageHelper.GetMessageAsync(ann, MessageFolders.INBOX, fax);
+            Assert.StartsWith("%PDF", File.ReadAllText(faxFile));
+
+            Resolve<IStoredDataHelper>().AddUniqueToReadMessages(voicemail);
+            Assert.True((await messageHelper.GetMessagesListAsync(null, null, ann, MessageFolders.INBOX)).Single(x => !x.IsFax).IsRead);
+
+            Assert.True(await messageHelper.CopyMessageAsync(voicemail, support, MessageFolders.Work));
+            Assert.True(await messageHelper.DeleteMessageAsync(voicemail));
+            Assert.Single(await messageHelper.GetMessagesListAsync(null, null, support, MessageFolders.Work));
+            Assert.Equal(new[] { fax.Name }, (await messageHelper.GetMessagesListAsync(null, null, ann, MessageFolders.INBOX)).Select(x => x.Name));
+        }
+
+        [Fact]
+        public async Task CallHistoryFiltersReachTheServer()
+        {
+            await Login("secret");
+            var cdrsHelper = Resolve<ICdrsHelper>();
+
+            var all = (await cdrsHelper.GetCdrsListAsync(DateTime.Today.AddDays(-30), DateTime.Today.AddDays(1))).ToList();
+            var answeredInbound = (await cdrsHelper.GetCdrsListAsync(DateTime.Today.AddDays(-30), DateTime.Today.AddDays(1),
+                status: CdrsStatus.Answered, direction: CdrsDirection.Inbound)).ToList();
+            var notAnsweredOutbound = await cdrsHelper.GetCdrsListAsync(DateTime.Today.AddDays(-30), DateTime.Today.AddDays(1),
+                status: CdrsStatus.NotAnswered, direction: CdrsDirection.Outbound);
+            var internalFrom1001 = await cdrsHelper.GetCdrsListAsync(DateTime.Today.AddDays(-30), DateTime.Today.AddDays(1),
+                "1001", direction: CdrsDirection.Internal);
+
+            Assert.Equal(9, all.Count);
+            Assert.Equal(new[] { "1699990000.0001" }, answeredInbound.Select(x => x.UniqueId));
+            Assert.Equal(new[] { "1699990000.0006" }, notAnsweredOutbound.Select(x => x.UniqueId));
+            Assert.Equal(new[] { "1699990000.0003" }, internalFrom1001.Select(x => x.UniqueId));
+            Assert.True(await cdrsHelper.CheckCdrsListPermissions());
+        }
+
+        [Fact]
+        public async Task CallHistoryPermissionProbeFailsWithoutAccess()
+        {
+            var data = Path.Combine(Path.GetTempPath(), "pbx-no-cdr.json");
+            File.WriteAllText(data, File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data.json")).Replace("\"cdr_access\": true", "\"cdr_access\": false"));
+            using (var server = new PbxServer(PbxServer.GetFreePort(), data))
+            {
+                server.Start();
+                Resolve<ApiClient>().Init("101", "secret", server.Url);
+
+                Assert.False(await Resolve<ICdrsHelper>().CheckCdrsListPermissions());
+            }
+        }
     }
 }

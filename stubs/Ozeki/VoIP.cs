@@ -8,12 +8,9 @@ using System.Linq;
 using System.Net;
 using System.Net.NetworkInformation;
 using System.Net.Sockets;
-using System.Runtime.CompilerServices;
 using Ozeki.Media;
 using Ozeki.Network;
 using TransportType = Ozeki.Network.TransportType;
-
-[assembly: InternalsVisibleTo("Tests")]
 
 namespace Ozeki.VoIP
 {
@@ -460,7 +457,7 @@ namespace Ozeki.VoIP
         }
     }
 
-    /// <summary>The in-memory soft phone. ReceiveCall lets tests play a caller; nothing else makes incoming calls.</summary>
+    /// <summary>The in-memory soft phone. Nothing here makes incoming calls: no SIP peer can reach it.</summary>
     internal sealed class SoftPhone : ISoftPhone
     {
         private readonly List<PhoneLine> lines = new List<PhoneLine>();
@@ -558,21 +555,6 @@ namespace Ozeki.VoIP
                 line.EndCalls();
                 UnregisterPhoneLine(line);
             }
-        }
-
-        /// <summary>A caller rings the given registered line: the call is announced, then rings.</summary>
-        internal IPhoneCall ReceiveCall(IPhoneLine line, string caller)
-        {
-            var phoneLine = Own(line);
-            if (!phoneLine.RegState.IsRegistered())
-            {
-                throw new VoIPException("The line is not registered");
-            }
-            var call = new PhoneCall(phoneLine, new DialInfo(caller), true);
-            phoneLine.Add(call);
-            IncomingCall?.Invoke(this, new VoIPEventArgs<IPhoneCall>(call));
-            call.Change(CallState.Ringing);
-            return call;
         }
 
         private static PhoneLine Own(IPhoneLine line)

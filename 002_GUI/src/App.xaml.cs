@@ -11,15 +11,13 @@ using BLL.Abstract;
 using BLL.Concrete;
 using Common.Annotations;
 using Common.Concrete;
-using Common.Models.Location;
-using Common.Models.Overrides;
 using Common.Models.Settings;
 using Common.Models.User;
 using GalaSoft.MvvmLight.Threading;
 using GUI.AppStart;
 using GUI.ViewModel;
 using GUI.Windows;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using NLog;
 using LogManager = NLog.LogManager;
 
@@ -50,6 +48,10 @@ namespace GUI {
                 Shutdown();
                 return;
             }
+
+            // ViewModelLocator's static constructor sets the ServiceLocator provider, so it must run
+            // before anything reads ServiceLocator.Current.
+            System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(ViewModelLocator).TypeHandle);
 
             // Handled is never set, so the exception is only logged and WPF's default
             // unhandled-exception behaviour still applies.

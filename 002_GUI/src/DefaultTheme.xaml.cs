@@ -11,7 +11,6 @@ using Common.Models.User;
 using GUI.AppStart;
 using GUI.ViewModel;
 using GUI.Windows;
-using mSIP;
 using NLog;
 using Exception = System.Exception;
 

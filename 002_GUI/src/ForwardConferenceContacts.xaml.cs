@@ -5,7 +5,6 @@ using Common.Models;
 using GalaSoft.MvvmLight.Messaging;
 using GUI.Annotations;
 using GUI.Messages;
-using Card = Common.Models.Card;
 
 #endregion
 

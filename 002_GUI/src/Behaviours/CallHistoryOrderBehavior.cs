@@ -1,4 +1,3 @@
-using Common.Abstract;
 using Common.Concrete;
 using Autofac;
 using BLL.Abstract;

@@ -6,7 +6,7 @@ namespace GUI.Helpers
         /// Copies every public property that has a public setter, and every public field, of the
         /// compile-time type T. Reference values are assigned, not cloned.
         /// </summary>
-        public static void CopyAll<T>(T source, T target)
+        public static void CopyAll<T>(this T source, T target)
         {
             var type = typeof(T);
             foreach (var sourceProperty in type.GetProperties())

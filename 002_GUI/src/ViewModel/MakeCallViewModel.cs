@@ -20,7 +20,7 @@ using GUI.ViewModel.Abstract;
 
 
 
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 using System.Windows;
 

@@ -16,7 +16,7 @@ using GUI.Helpers;
 
 using GUI.ViewModel.Abstract;
 
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 using System.Windows.Input;
 

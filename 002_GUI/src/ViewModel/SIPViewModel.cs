@@ -9,7 +9,6 @@ using Common.Concrete;
 using Common.Extensions;
 using Common.Helpers;
 using Common.Models;
-using Common.Models.CommunicationModels;
 using Common.Models.PhoneLine;
 using Common.Models.Settings;
 using GUI.Helpers;
@@ -20,7 +19,6 @@ using GUI.Windows;
 using NLog;
 using Ozeki.Common;
 using Ozeki.VoIP;
-using OzFramework2;
 
 namespace GUI.ViewModel
 {
@@ -137,7 +135,7 @@ namespace GUI.ViewModel
 		/// <value>
 		/// The settings view model.
 		/// </value>
-		private SettingsViewModel SettingsViewModel => Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<SettingsViewModel>(ViewModelLocator.CurrentKey);
+		private SettingsViewModel SettingsViewModel => CommonServiceLocator.ServiceLocator.Current.GetInstance<SettingsViewModel>(ViewModelLocator.CurrentKey);
 
 		/// <summary>
 		/// The entered dial number.
@@ -260,6 +258,16 @@ namespace GUI.ViewModel
 		/// The media handlers.
 		/// </value>
 		public MediaHandlers MediaHandlers => SoftphoneEngine.MediaHandlers;
+
+		/// <summary>
+		/// Gets a value indicating whether the selected line is registered.
+		/// </summary>
+		public bool IsRegistered => SoftphoneEngine.IsRegistered;
+
+		/// <summary>
+		/// Gets a value indicating whether no line is selected or the selected line is not registered.
+		/// </summary>
+		public bool IsNotRegistered => SoftphoneEngine.IsNotRegistered;
 
 		#endregion
 
@@ -1292,7 +1300,7 @@ namespace GUI.ViewModel
 		{
 			try
 			{
-				if (!User.CurrentUser.IsLoggedIn)
+				if (!Common.Models.User.CurrentUser.IsLoggedIn)
 				{
 					return;
 				}
@@ -1378,7 +1386,7 @@ namespace GUI.ViewModel
 
 				// Network settings are enabled again whether loading returned early, failed or
 				// finished.
-				Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<SettingsViewModel>(ViewModelLocator.CurrentKey).IsNetworkSettingsEnabled = true;
+				CommonServiceLocator.ServiceLocator.Current.GetInstance<SettingsViewModel>(ViewModelLocator.CurrentKey).IsNetworkSettingsEnabled = true;
 			}
 		}
 

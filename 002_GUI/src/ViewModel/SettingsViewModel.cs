@@ -8,7 +8,7 @@ using GUI.Helpers;
 using GUI.Messages;
 using GUI.Models;
 using GUI.Models.SIP;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using NLog;
 using Ozeki.Common;
 using Ozeki.Media;

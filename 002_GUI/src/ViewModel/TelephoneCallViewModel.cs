@@ -20,7 +20,7 @@ using GUI.Helpers;
 using GUI.Messages;
 using GUI.ViewModel.Abstract;
 using NLog;
-using static Common.Enums;
+using Common.Enums;
 
 namespace GUI.ViewModel
 {
@@ -200,7 +200,7 @@ namespace GUI.ViewModel
             using (var opLifetimeScope = IoC.Instance.BeginLifetimeScope())
             {
                 var processResponseHelper = opLifetimeScope.Resolve<IProcessResponseHelper>();
-                processResponseHelper.ProcessResponse(callsMakeResult, Enums.Action.Call);
+                processResponseHelper.ProcessResponse(callsMakeResult, Common.Enums.Action.Call);
             }
         }
 

@@ -1,6 +1,6 @@
 using System;
 using GalaSoft.MvvmLight.Ioc;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 namespace GUI.ViewModel
 {

@@ -5,6 +5,7 @@ using BLL.Abstract;
 using Autofac;
 using Common.Concrete;
 using System.Windows.Input;
+using GUI.ViewModel;
 namespace GUI.Windows
 {
     /// <summary>
@@ -18,6 +19,17 @@ namespace GUI.Windows
             InitializeComponent ( );
             _settingsHelper = IoC.Instance.Resolve<ISettingsHelper> ( );
             Title = "Enswitch Client " + _settingsHelper.CurrentVersion;
+            // A saved password is shown so that Login, which reads the box, can use it.
+            Password.Password = ( DataContext as LoginViewModel )?.Password ?? string.Empty;
+        }
+
+        private void Password_OnPasswordChanged ( object sender, RoutedEventArgs e )
+        {
+            // The view model enables the Login button from its Password.
+            if ( DataContext is LoginViewModel model )
+            {
+                model.Password = Password.Password;
+            }
         }
 
         private void Password_OnGotKeyboardFocus ( object sender,

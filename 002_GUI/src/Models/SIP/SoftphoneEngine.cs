@@ -27,9 +27,11 @@ namespace GUI.Models.SIP
   using Ozeki.Media;
   using Ozeki.Network;
   using Ozeki.VoIP;
-  using Ozeki.VoIP.Media;
 
   using NLog;
+
+  // System.Net has a TransportType too.
+  using TransportType = Ozeki.Network.TransportType;
 
   public class SoftphoneEngine : ISoftphoneEngine, IDisposable, INotifyPropertyChanged
   {
@@ -287,6 +289,30 @@ namespace GUI.Models.SIP
       Logger.Trace("Initialized lists");
 
       this.Init();
+    }
+
+    /// <summary>
+    /// Creates the media handlers and the soft phone, and follows the call list, so that lines,
+    /// calls and codecs can be used. Runs once, from the constructor.
+    /// </summary>
+    public void Init()
+    {
+      Logger.Trace("Initializing media handlers");
+      this.MediaHandlers = new MediaHandlers();
+      Logger.Trace("Initialized media handlers");
+
+      // The port range of the calls' media.
+      if (this.MinPort == 0 && this.MaxPort == 0)
+      {
+        this.MinPort = 20000;
+        this.MaxPort = 20500;
+      }
+
+      Logger.Trace("Initializing softphone");
+      this.InitSoftphone(false);
+      Logger.Trace("Initialized softphone");
+
+      this.PhoneCalls.CollectionChanged += this.PhoneCallsOnCollectionChanged;
     }
 
     private void PhoneCallsOnCollectionChanged(object sender, NotifyCollectionChangedEventArgs notifyCollectionChangedEventArgs)

@@ -8,7 +8,6 @@ using BLL.Concrete;
 using Common.Concrete;
 using Common.Enums;
 using Ozeki.VoIP;
-using Ozeki.VoIP.SDK;
 using GUI.Properties;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;

@@ -7,7 +7,6 @@ using BLL.Concrete;
 using Common.Concrete;
 using Common.Models.PhoneLine;
 using Common.Models.Settings;
-using GUI.ViewModel.SettingsWindowsVIewModel;
 using GUI.Windows;
 
 namespace GUI.ViewModel.ContainerViewModel

@@ -334,6 +334,10 @@ namespace GUI.ViewModel
 
                 }
 
+                // The view models' Close copies the layout, SIP lines and notification choices into
+                // the settings, so it runs before they are saved.
+                ViewModelLocator.Cleanup();
+
                 setting.WindowSettings = new WindowSettingsModel()
                 {
                     Top = (int?)window.Top,
@@ -351,11 +355,11 @@ namespace GUI.ViewModel
 
 
 
-                if (Directory.Exists(ConfigurationManager.AppSettings["MessagesPath"]))
+                if (Directory.Exists(AppSettings.MessagesPath))
 
                 {
 
-                    Directory.Delete(ConfigurationManager.AppSettings["MessagesPath"], true);
+                    Directory.Delete(AppSettings.MessagesPath, true);
 
                 }
 

@@ -477,6 +477,8 @@ namespace GUI.ViewModel
 
         {
 
+            // The timer raises this on a thread-pool thread, and Logout opens and closes windows,
+            // so Logout is run on the UI thread.
             Log.Info("Checking services...");
 
             using (var scope = IoC.Instance.BeginLifetimeScope())
@@ -495,7 +497,7 @@ namespace GUI.ViewModel
 
                     Log.Info("Services is unavailable -> logout");
 
-                    Logout();
+                    Application.Current.Dispatcher.Invoke(Logout);
 
                     return;
 
@@ -517,7 +519,7 @@ namespace GUI.ViewModel
 
                         Log.Info("Services is unavailable and cached is not valid -> logout");
 
-                        Logout();
+                        Application.Current.Dispatcher.Invoke(Logout);
 
                         return;
 
@@ -539,7 +541,7 @@ namespace GUI.ViewModel
 
                         Log.Info("Cached service no longer exists -> logout");
 
-                        Logout();
+                        Application.Current.Dispatcher.Invoke(Logout);
 
                         return;
 
@@ -571,7 +573,7 @@ namespace GUI.ViewModel
 
                         Log.Info("Cached service no longer exists -> logout");
 
-                        Logout();
+                        Application.Current.Dispatcher.Invoke(Logout);
 
                     }
 

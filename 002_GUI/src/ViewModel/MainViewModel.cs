@@ -234,6 +234,12 @@ namespace GUI.ViewModel
 
             IsCDRAvailable = CurrentUser.IsCDRAvailable;
 
+            // The constructor runs only for the first main window; after a logout the settings are
+            // read again, so each new main window takes its size and the notification choices here.
+            ChangeWindowSize();
+
+            IoC.Instance.Resolve<INotificationHelper>().NotificationSettings = _settingsHelper.Settings.NotificationSettings;
+
             ServiceTimer.Enabled = true;
 
         }

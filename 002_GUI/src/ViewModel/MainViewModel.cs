@@ -595,7 +595,9 @@ namespace GUI.ViewModel
 
         {
 
-            if (_settingsHelper.Settings.IsAutoUpdate)
+            // After a login offered from the cached server the service list is null; then there is
+            // no version to compare.
+            if (_settingsHelper.Settings.IsAutoUpdate && _settingsHelper.ServiceSettings != null)
 
             {
 
@@ -676,6 +678,9 @@ namespace GUI.ViewModel
                 {
 
                     _settingsHelper.Settings.SkippedVersion = _settingsHelper.ServiceSettings.Version;
+
+                    // Otherwise the next main window of this run, after a logout, offers it again.
+                    _isUpdateAvailable = false;
 
                 }
 

@@ -164,6 +164,14 @@ namespace GUI.ViewModel
 
             {
 
+                // Normal is the master switch. The settings tab takes it too, as its Close writes
+                // its own flags into the settings.
+                case NotificationType.Normal:
+
+                    this.SettingsViewModel.IsShowNotifications = value;
+
+                    break;
+
                 case NotificationType.Info:
 
                     this.SettingsViewModel.IsShowInfoNotifications = value;

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
+using Autofac;
 using BLL.Abstract;
 using Common.Concrete;
 using Common.Extensions;
@@ -11,6 +12,8 @@ using Common.Helpers;
 using Common.Models;
 using Common.Models.PhoneLine;
 using Common.Models.Settings;
+using GalaSoft.MvvmLight.CommandWpf;
+using GalaSoft.MvvmLight.Messaging;
 using GUI.Helpers;
 using GUI.Models.SIP;
 using GUI.Models.SIP.Data;
@@ -270,6 +273,57 @@ namespace GUI.ViewModel
 		public bool IsNotRegistered => SoftphoneEngine.IsNotRegistered;
 
 		#endregion
+
+		/// <summary>
+		/// Initializes a new instance of the <see cref="SIPViewModel"/> class: the shared softphone
+		/// engine, the helpers, the commands and the engine's events. The lines are loaded on
+		/// MainWindowMessage.
+		/// </summary>
+		public SIPViewModel()
+		{
+			_phoneHelper = IoC.Instance.Resolve<IPhoneHelper>();
+			_settingsHelper = IoC.Instance.Resolve<ISettingsHelper>();
+			_notificationHelper = IoC.Instance.Resolve<INotificationHelper>();
+			SoftphoneEngine = IoC.Instance.Resolve<SoftphoneEngine>();
+			CallNotifies = new List<CallNotifyWindow>();
+
+			// Read into the fields: the setters would write them back to the settings.
+			_keepAliveMode = _settingsHelper.SIPSettings.KeepAliveMode;
+			_keepAliveInterval = _settingsHelper.SIPSettings.KeepAliveInterval.ToString();
+
+			ButtonKeyPadClickCommand = new RelayCommand<object>(ButtonKeyPadClick);
+			ButtonKeyPadMouseDownCommand = new RelayCommand<object>(ButtonKeyPadMouseDown);
+			ButtonKeyPadMouseUpCommand = new RelayCommand<object>(ButtonKeyPadMouseUp);
+			ClearDialPadCommand = new RelayCommand(ClearDialPad);
+			AnswerCommand = new RelayCommand(AnswerCall);
+			RejectCommand = new RelayCommand(RejectCall);
+			HangUpCommand = new RelayCommand<object>(HangUpCall);
+			HoldCommand = new RelayCommand<object>(HoldCall);
+			UnholdCommand = new RelayCommand<object>(UnholdCall);
+			TransferCommand = new RelayCommand<object>(TransferCall);
+			ForwardCommand = new RelayCommand(ForwardCall);
+			RegisterPhoneLineCommand = new RelayCommand<object>(RegisterPhoneLine);
+			UnregisterPhoneLineCommand = new RelayCommand<object>(UnregisterPhoneLine);
+			DialAudioCommand = new RelayCommand<object>(DialAudio);
+			DialVideoCommand = new RelayCommand<object>(DialVideo);
+			DialIPCommand = new RelayCommand<object>(DialPadIP);
+			StartCameraCommand = new RelayCommand(StartCamera);
+			StopCameraCommand = new RelayCommand(StopCamera);
+			// With no microphone (MediaHandlers.Microphone is null, as on a machine without one)
+			// there is nothing to mute and Microphone.Muted would throw, so both are disabled then.
+			MuteMicrophoneCommand = new RelayCommand(MuteMicrophone, () => MediaHandlers.Microphone != null);
+			UnmuteMicrophoneCommand = new RelayCommand(UnmuteMicrophone, () => MediaHandlers.Microphone != null);
+			AddSIPAccountCommand = new RelayCommand(AddSIPAccount);
+			EditSIPAccountCommand = new RelayCommand(EditSIPAccount);
+			RemoveSIPAccountCommand = new RelayCommand(RemoveSIPAccount);
+
+			SoftphoneEngine.IncomingCall += SoftphoneEngineOnIncomingCall;
+			SoftphoneEngine.PhoneCallStateChanged += SoftphoneEngineOnPhoneCallStateChanged;
+			SoftphoneEngine.PhoneLineConfigChangedEvent += OnPhoneLineConfigChanged;
+			SoftphoneEngine.PhoneCalls.CollectionChanged += PhoneCallsOnCollectionChanged;
+
+			Messenger.Default.Register<Messages.MainWindowMessage>(this, WindowLoaded);
+		}
 
 		/// <summary>
 		/// Initializes this instance.

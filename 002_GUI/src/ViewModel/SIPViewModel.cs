@@ -1476,8 +1476,10 @@ namespace GUI.ViewModel
 		/// <param name="text">The text.</param>
 		private void ButtonKeyPadMouseDown(object text)
 		{
-			// Only keys that parse as integers send tones, so "*" and "#" send none.
-			if (int.TryParse(text.ToString(), out int n))
+			// A key's place in "0123456789*#" is its DTMF event: the digits, then DtmfStar and
+			// DtmfHashMark, so "*" and "#" send their tones too.
+			var n = "0123456789*#".IndexOf(text.ToString(), StringComparison.Ordinal);
+			if (n >= 0)
 			{
 				SoftphoneEngine.StartDtmfSignal(n);
 			}
@@ -1489,7 +1491,8 @@ namespace GUI.ViewModel
 		/// <param name="text">The text.</param>
 		private void ButtonKeyPadMouseUp(object text)
 		{
-			if (int.TryParse(text.ToString(), out int n))
+			var n = "0123456789*#".IndexOf(text.ToString(), StringComparison.Ordinal);
+			if (n >= 0)
 			{
 				SoftphoneEngine.StopDtmfSignal(n);
 			}

@@ -7,10 +7,11 @@ namespace Common.Helpers
     /// </summary>
     public static class PhoneNumberValidator
     {
-        private static readonly Regex PhoneNumber = new Regex(@"^\+?[0-9*#]+$");
+        private static readonly Regex PhoneNumber = new Regex(@"^\+?[0-9*#.]+$");
 
         /// <summary>
-        /// Digits, * and #, after an optional leading +.
+        /// Digits, * and #, after an optional leading +; dots too, for the IP address the softphone
+        /// dials directly from the same number box.
         /// </summary>
         public static bool Validate(string value)
         {

@@ -694,6 +694,7 @@ namespace GUI.ViewModel
             {
                 viewSource.IsVisible = true;
             }
+            SelectGroup();
         }
         private void DeselectAllDefaultGroups()
         {
@@ -702,6 +703,7 @@ namespace GUI.ViewModel
             {
                 viewSource.IsVisible = false;
             }
+            SelectGroup();
         }
         private void SelectAllCustomGroups()
         {
@@ -710,6 +712,7 @@ namespace GUI.ViewModel
             {
                 viewSource.IsVisible = true;
             }
+            SelectGroup();
         }
         private void DeselectAllCustomGroups()
         {
@@ -718,6 +721,7 @@ namespace GUI.ViewModel
             {
                 viewSource.IsVisible = false;
             }
+            SelectGroup();
         }
 
         private void SelectGroup()
@@ -849,6 +853,7 @@ namespace GUI.ViewModel
         {
             if (container == null) return;
             container.IsVisible = false;
+            SelectGroup();
         }
 
         private IEnumerable<CallModel> FilterCalls(IEnumerable<CallModel> calls)

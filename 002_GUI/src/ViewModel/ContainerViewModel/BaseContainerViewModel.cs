@@ -93,6 +93,7 @@ namespace GUI.ViewModel.ContainerViewModel
                 OnIsPinChanged(_isPin);
                 RaisePropertyChanged();
                 RaisePropertyChanged("IsPinOff");
+                RaisePropertyChanged(nameof(DisplayHeight));
             }
         }
         public bool IsPinOff
@@ -104,6 +105,7 @@ namespace GUI.ViewModel.ContainerViewModel
                 OnIsPinChanged(_isPin);
                 RaisePropertyChanged();
                 RaisePropertyChanged("IsPin");
+                RaisePropertyChanged(nameof(DisplayHeight));
             }
         }
 
@@ -135,13 +137,13 @@ namespace GUI.ViewModel.ContainerViewModel
             {
                 _height = value;
                 RaisePropertyChanged();
+                RaisePropertyChanged(nameof(DisplayHeight));
                 OnHeightChanged(value);
             }
         }
 
         /// <summary>
         /// Unpinned panels always report "Auto", so the stored height only applies while pinned.
-        /// DisplayHeight raises no change notice of its own when IsPin or Height changes.
         /// </summary>
         public string DisplayHeight
         {

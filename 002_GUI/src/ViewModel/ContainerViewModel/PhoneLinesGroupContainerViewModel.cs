@@ -22,8 +22,8 @@ namespace GUI.ViewModel.ContainerViewModel
             Model = model;
             Text = model.Name;
             IconBrush = model.Color.ToBrush();
-            // A missing width becomes 0.
-            Width = model.Width ?? default(int);
+            // A missing width, as a new group has, becomes the default panel width.
+            Width = model.Width ?? LayoutSettingsModel.DefaultWidth;
             IsPin = model.IsPin;
             // Unlike the fixed panels, a group keeps a stored height even when unpinned; "Auto" is
             // used only when none was stored.

@@ -126,45 +126,44 @@ namespace GUI.Helpers
 
         /// <summary>
         /// Reports whether any compared field differs between snapshots. Duration and Answered are
-        /// not compared, so changes to them alone never count. Equals is called on oldCall's
-        /// values, so its string fields must be non-null.
+        /// not compared, so changes to them alone never count.
         /// </summary>
         public static bool IsCallUpdated(CallModel oldCall, CallModel newCall)
         {
             if (oldCall == null || newCall == null)
                 return false;
 
-            if (!oldCall.CallerIdInternal.Equals(newCall.CallerIdInternal))
+            if (!Equals(oldCall.CallerIdInternal, newCall.CallerIdInternal))
                 return true;
 
-            if (!oldCall.Called.Equals(newCall.Called))
+            if (!Equals(oldCall.Called, newCall.Called))
                 return true;
 
-            if (!oldCall.Caller.Equals(newCall.Caller))
+            if (!Equals(oldCall.Caller, newCall.Caller))
                 return true;
 
-            if (!oldCall.CallerIdExternal.Equals(newCall.CallerIdExternal))
+            if (!Equals(oldCall.CallerIdExternal, newCall.CallerIdExternal))
                 return true;
 
-            if (!oldCall.CallerNameExternal.Equals(newCall.CallerNameExternal))
+            if (!Equals(oldCall.CallerNameExternal, newCall.CallerNameExternal))
                 return true;
 
-            if (!oldCall.CallerNameInternal.Equals(newCall.CallerNameInternal))
+            if (!Equals(oldCall.CallerNameInternal, newCall.CallerNameInternal))
                 return true;
 
-            if (!oldCall.CNumber.Equals(newCall.CNumber))
+            if (!Equals(oldCall.CNumber, newCall.CNumber))
                 return true;
 
-            if (!oldCall.CType.Equals(newCall.CType))
+            if (!Equals(oldCall.CType, newCall.CType))
                 return true;
 
-            if (!oldCall.DNumber.Equals(newCall.DNumber))
+            if (!Equals(oldCall.DNumber, newCall.DNumber))
                 return true;
 
             if (!oldCall.DTransferred.Equals(newCall.DTransferred))
                 return true;
 
-            if (!oldCall.DType.Equals(newCall.DType))
+            if (!Equals(oldCall.DType, newCall.DType))
                 return true;
 
             if (!oldCall.Machine.Equals(newCall.Machine))
@@ -173,10 +172,10 @@ namespace GUI.Helpers
             if (!oldCall.PTransferred.Equals(newCall.PTransferred))
                 return true;
 
-            if (!oldCall.Park.Equals(newCall.Park))
+            if (!Equals(oldCall.Park, newCall.Park))
                 return true;
 
-            if (!oldCall.SNumber.Equals(newCall.SNumber))
+            if (!Equals(oldCall.SNumber, newCall.SNumber))
                 return true;
 
             if (!oldCall.SPresent.Equals(newCall.SPresent))
@@ -185,17 +184,17 @@ namespace GUI.Helpers
             if (!oldCall.Start.Equals(newCall.Start))
                 return true;
 
-            if (!oldCall.SType.Equals(newCall.SType))
+            if (!Equals(oldCall.SType, newCall.SType))
                 return true;
 
             if (!oldCall.STransferred.Equals(newCall.STransferred))
                 return true;
 
             // A change whose new Status is "answer" is not treated as an update on its own.
-            if (!oldCall.Status.Equals(newCall.Status) && !newCall.Status.Equals("answer"))
+            if (!Equals(oldCall.Status, newCall.Status) && newCall.Status != "answer")
                 return true;
 
-            if (!oldCall.UniqueId.Equals(newCall.UniqueId))
+            if (!Equals(oldCall.UniqueId, newCall.UniqueId))
                 return true;
 
             return false;

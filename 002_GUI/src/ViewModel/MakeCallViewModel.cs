@@ -101,7 +101,7 @@ namespace GUI.ViewModel
 
 
 
-        public IEnumerable<MakeFirstCallTo> MakeFirstCallTo => Enum.GetValues(typeof(MakeFirstCallTo)).Cast<MakeFirstCallTo>();
+        public IEnumerable<MakeFirstCallTo> MakeFirstCallTo => Enum.GetValues(typeof(MakeFirstCallTo)).Cast<MakeFirstCallTo>().Distinct();
 
 
 

@@ -247,9 +247,9 @@ namespace GUI.ViewModel
         {
             while (true)
             {
-                // When the user is signed out nothing is awaited, so this loop spins continuously
-                // without yielding.
+                // While the user is signed out the loop only waits.
                 if (CurrentUser.IsLoggedIn) await UpdateWithMediumPeriodAsync().ConfigureAwait(false);
+                else await Task.Delay(TimeSpan.FromSeconds(UpdateMediumDelaySeconds)).ConfigureAwait(false);
             }
         }
 

@@ -126,11 +126,9 @@ namespace GUI.ViewModel
             }
         }
 
-        /// <summary>
-        /// This property has only a setter, so bindings can write the flag but never read it back.
-        /// </summary>
         public bool IsRequestTelephoneToAutoAnswer
         {
+            get { return _isRequestTelephoneToAutoAnswer; }
             set
             {
                 if (_isRequestTelephoneToAutoAnswer == value) return;

@@ -134,11 +134,11 @@ namespace GUI.ViewModel
         #region Message
 
         /// <summary>
-        /// IsInit is set to true before calling Init, so Init's own guard returns straight away.
+        /// Clearing IsInit afterwards also frees Init when it returned early for a user without
+        /// call records.
         /// </summary>
         private void WindowLoaded(MainWindowMessage message)
         {
-            IsInit = true;
             Init();
             IsInit = false;
         }

@@ -120,7 +120,7 @@ namespace GUI.ViewModel
                 if (!string.IsNullOrWhiteSpace(Model.CostIncludingTax))
                 {
                     // CostRound is added into the format string, so a value of 2 gives "{1:F2}".
-                    return string.Format("{0}{1:F" + CostRound + "}", GetCurrencySymbol(Model.Currency), Model.CostIncludingTax);
+                    return string.Format("{0}{1:F" + CostRound + "}", GetCurrencySymbol(Model.Currency), decimal.Parse(Model.CostIncludingTax, CultureInfo.InvariantCulture));
                 }
                 return string.Empty;
             }

@@ -115,10 +115,10 @@ namespace GUI.ViewModel
             string userNumber = string.Empty;
             _settingsHelper.SIPSettings.Supervisor = spyWindow.Target;
             
-            if (!string.IsNullOrEmpty(model.Call.SType) && model.Call.SType == Enums.GetDisplayName(CallType.User) && !string.IsNullOrEmpty(model.Call.SNumber))
+            if (!string.IsNullOrEmpty(model.Call.SType) && model.Call.SType == Enums.GetDisplayName(CallType.Phone) && !string.IsNullOrEmpty(model.Call.SNumber))
             {
                 userNumber = model.Call.SNumber;
-            } else if (!string.IsNullOrEmpty(model.Call.DType) && model.Call.DType == Enums.GetDisplayName(CallType.User) && !string.IsNullOrEmpty(model.Call.DNumber))
+            } else if (!string.IsNullOrEmpty(model.Call.DType) && model.Call.DType == Enums.GetDisplayName(CallType.Phone) && !string.IsNullOrEmpty(model.Call.DNumber))
             {
                 userNumber = model.Call.DNumber;
             }
@@ -694,6 +694,7 @@ namespace GUI.ViewModel
             {
                 viewSource.IsVisible = true;
             }
+            SelectGroup();
         }
         private void DeselectAllDefaultGroups()
         {
@@ -702,6 +703,7 @@ namespace GUI.ViewModel
             {
                 viewSource.IsVisible = false;
             }
+            SelectGroup();
         }
         private void SelectAllCustomGroups()
         {
@@ -710,6 +712,7 @@ namespace GUI.ViewModel
             {
                 viewSource.IsVisible = true;
             }
+            SelectGroup();
         }
         private void DeselectAllCustomGroups()
         {
@@ -718,6 +721,7 @@ namespace GUI.ViewModel
             {
                 viewSource.IsVisible = false;
             }
+            SelectGroup();
         }
 
         private void SelectGroup()
@@ -849,6 +853,7 @@ namespace GUI.ViewModel
         {
             if (container == null) return;
             container.IsVisible = false;
+            SelectGroup();
         }
 
         private IEnumerable<CallModel> FilterCalls(IEnumerable<CallModel> calls)

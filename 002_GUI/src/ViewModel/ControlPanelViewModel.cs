@@ -115,10 +115,10 @@ namespace GUI.ViewModel
             string userNumber = string.Empty;
             _settingsHelper.SIPSettings.Supervisor = spyWindow.Target;
             
-            if (!string.IsNullOrEmpty(model.Call.SType) && model.Call.SType == Enums.GetDisplayName(CallType.Phone) && !string.IsNullOrEmpty(model.Call.SNumber))
+            if (!string.IsNullOrEmpty(model.Call.SType) && model.Call.SType == Enums.GetDisplayName(CallType.User) && !string.IsNullOrEmpty(model.Call.SNumber))
             {
                 userNumber = model.Call.SNumber;
-            } else if (!string.IsNullOrEmpty(model.Call.DType) && model.Call.DType == Enums.GetDisplayName(CallType.Phone) && !string.IsNullOrEmpty(model.Call.DNumber))
+            } else if (!string.IsNullOrEmpty(model.Call.DType) && model.Call.DType == Enums.GetDisplayName(CallType.User) && !string.IsNullOrEmpty(model.Call.DNumber))
             {
                 userNumber = model.Call.DNumber;
             }

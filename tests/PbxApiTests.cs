@@ -90,8 +90,8 @@ namespace Tests
             var features = await controlPanel.GetControlPanelFeaturesAsync();
 
             var calls = data.Calls.OrderBy(x => x.CallId).ToArray();
-            Assert.Equal(new[] { "c1", "c2" }, calls.Select(x => x.CallId));
-            Assert.Equal(new[] { Direction.Internal, Direction.Outgoing }, calls.Select(x => x.Direction).ToArray());
+            Assert.Equal(new[] { "c1", "c2", "c3" }, calls.Select(x => x.CallId));
+            Assert.Equal(new[] { Direction.Internal, Direction.Outgoing, Direction.Internal }, calls.Select(x => x.Direction).ToArray());
             Assert.Equal("5551234", calls[0].Caller);
             Assert.Equal("Ringing", calls[1].Duration);
             Assert.Equal("c1", data.PhoneCalls["1001"]);

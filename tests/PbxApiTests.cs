@@ -67,12 +67,10 @@ namespace Tests
         public void ServiceListAndSipDomainComeFromTheServer()
         {
             // The service list's address is fixed by configuration, so a server is started there.
-            ServiceSettingsModel services;
             using (var server = new PbxServer(new Uri(ConfigurationManager.AppSettings["ClientSettingsProvider.ServiceUri"]).Port))
             {
                 server.Start();
-                services = Resolve<ISettingsHelper>().GetServiceSettings();
-                Assert.Equal(server.Url, services.Services.Single().URL);
+                Assert.Equal(server.Url, Resolve<ISettingsHelper>().GetServiceSettings().Services.Single().URL);
             }
 
             CurrentUser.UserModel = new UserModel { Plan = 1 };

@@ -280,10 +280,10 @@ namespace GUI.ViewModel
                 {
                     filterEndDate = _filterEndDate.Value.AddDays(1);
                 }
-                // The list is cleared before the await, so old rows disappear at once and the new
-                // results are not added on top of them.
-                Collection.Clear();
                 IEnumerable<CdrsModel> items = await GetItemsAsync(_filterStartDate, filterEndDate, filterCallingNumber, filterCalledNumber, FilterCallStatus.Key, FilterCallDirection.Key);
+                // The list is cleared after the await, just before the rows are added, so that of
+                // two loads running at once the later reply replaces the earlier one's rows.
+                Collection.Clear();
                 foreach (var phoneModel in items)
                 {
                     // The rounding setting is applied to each row after its constructor has set

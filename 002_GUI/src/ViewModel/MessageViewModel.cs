@@ -210,9 +210,11 @@ namespace GUI.ViewModel
             try
             {
                 var mailboxes = (await _mailboxHelper.GetMailboxesListAsync()).ToList();
+                // Read before the list is replaced: the combo box then writes null into SelectedMailbox.
+                var chosen = _selectedMailbox?.Mailbox;
                 Mailboxes = mailboxes;
                 // Assigning the mailbox lists its messages.
-                SelectedMailbox = mailboxes.FirstOrDefault(m => m.Mailbox == _selectedMailbox?.Mailbox) ?? mailboxes.FirstOrDefault();
+                SelectedMailbox = mailboxes.FirstOrDefault(m => m.Mailbox == chosen) ?? mailboxes.FirstOrDefault();
             }
             catch (Exception ex)
             {
@@ -439,7 +441,7 @@ namespace GUI.ViewModel
 
         private static void ShowDialog(Window window)
         {
-            window.Owner = Application.Current.MainWindow;
+            window.Owner = Application.Current.Windows.OfType<MainWindow>().FirstOrDefault();
             window.ShowDialog();
         }
 

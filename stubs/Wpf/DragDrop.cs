@@ -98,6 +98,7 @@ namespace GongSolutions.Wpf.DragDrop
         private static DropInfo _dropped;
         private static DragDropEffects _lastEffects;
         private static MouseButtonEventArgs _lastDown;
+        private static DragEventArgs _lastDrag;
 
         public static readonly DependencyProperty IsDragSourceProperty = DependencyProperty.RegisterAttached(
             "IsDragSource", typeof(bool), typeof(DragDrop), new PropertyMetadata(false, OnIsDragSourceChanged));
@@ -136,14 +137,16 @@ namespace GongSolutions.Wpf.DragDrop
         {
             var element = d as UIElement;
             if (element == null) return;
-            element.DragEnter -= OnDragOver;
-            element.DragOver -= OnDragOver;
-            element.Drop -= OnDrop;
+            DragEventHandler over = OnDragOver, drop = OnDrop;
+            element.RemoveHandler(UIElement.DragEnterEvent, over);
+            element.RemoveHandler(UIElement.DragOverEvent, over);
+            element.RemoveHandler(UIElement.DropEvent, drop);
             if (!(bool)e.NewValue) return;
             element.AllowDrop = true;
-            element.DragEnter += OnDragOver;
-            element.DragOver += OnDragOver;
-            element.Drop += OnDrop;
+            // Handled events too, because a TextBox inside the target handles drags itself.
+            element.AddHandler(UIElement.DragEnterEvent, over, true);
+            element.AddHandler(UIElement.DragOverEvent, over, true);
+            element.AddHandler(UIElement.DropEvent, drop, true);
         }
 
         private static void OnMouseDown(object sender, MouseButtonEventArgs e)
@@ -225,12 +228,13 @@ namespace GongSolutions.Wpf.DragDrop
 
         /// <summary>
         /// Null unless the drag started from a DragDrop source in this process and the element has a DropHandler,
-        /// so the event goes on to an outer drop target.
+        /// so the event goes on to an outer drop target; null too once an inner drop target has taken the event.
         /// </summary>
         private static DropInfo CreateDropInfo(object sender, DragEventArgs e)
         {
             var handler = GetDropHandler((DependencyObject)sender);
-            if (_current == null || handler == null) return null;
+            if (_current == null || handler == null || e == _lastDrag) return null;
+            _lastDrag = e;
             var element = (UIElement)sender;
             return new DropInfo
             {

@@ -736,6 +736,7 @@ namespace GUI.ViewModel
         {
             RaisePropertyChanged(nameof(DefaultViewSources));
             RaisePropertyChanged(nameof(CustomViewSources));
+            SelectGroup();
         }
 
         protected virtual void OnCloseCommand(BaseContainerViewModel model)

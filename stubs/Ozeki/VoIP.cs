@@ -234,11 +234,23 @@ namespace Ozeki.VoIP
         public MessageSummary MessageSummary { get; }
     }
 
-    /// <summary>A SIP event subscription (message waiting). None is ever made here.</summary>
+    /// <summary>A SIP event subscription (message waiting). No SIP server answers here, so it never notifies.</summary>
     public interface ISIPSubscription
     {
         object Owner { get; }
         event EventHandler<SIPEventNotificationArgs> NotificationReceived;
+    }
+
+    internal sealed class SIPSubscription : ISIPSubscription
+    {
+        public SIPSubscription(object owner)
+        {
+            Owner = owner;
+        }
+
+        public object Owner { get; }
+
+        public event EventHandler<SIPEventNotificationArgs> NotificationReceived;
     }
 
     /// <summary>A SIP address: "Name" &lt;sip:user@host:port;params&gt;, or parts of it.</summary>
@@ -378,6 +390,8 @@ namespace Ozeki.VoIP
         IEnumerable<IPhoneCall> PhoneCalls { get; }
         InstantMessaging InstantMessaging { get; }
         CustomProperties CustomProperties { get; }
+        /// <summary>The line's message-waiting subscription, whose Owner is the line.</summary>
+        ISIPSubscription MWISubscription { get; }
     }
 
     public interface IPhoneCall
@@ -575,6 +589,7 @@ namespace Ozeki.VoIP
         public PhoneLine(PhoneLineConfiguration config)
         {
             Config = config;
+            MWISubscription = new SIPSubscription(this);
         }
 
         public event EventHandler<RegistrationStateChangedArgs> RegistrationStateChanged;
@@ -601,6 +616,8 @@ namespace Ozeki.VoIP
         public InstantMessaging InstantMessaging { get; } = new InstantMessaging();
 
         public CustomProperties CustomProperties { get; } = new CustomProperties();
+
+        public ISIPSubscription MWISubscription { get; }
 
         internal bool IsDisposed { get; private set; }
 

@@ -1,6 +1,6 @@
 // Stand-in for VideoViewerWPF of the Ozeki VoIP SDK, which no package registry serves. It is written from this
 // project's callers (VideoBehaviour, the SIP view), not from the library itself. It has no video source, so it
-// draws nothing and Start/Stop do nothing.
+// draws nothing and Start/Stop/Clear do nothing.
 using System.Windows;
 
 namespace Ozeki.Media
@@ -12,6 +12,10 @@ namespace Ozeki.Media
         }
 
         public void Stop()
+        {
+        }
+
+        public void Clear()
         {
         }
     }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
+using System.Windows.Data;
 using System.Windows.Input;
 using Autofac;
 using BLL.Abstract;
@@ -164,6 +165,21 @@ namespace GUI.ViewModel
 		private bool _isShowing;
 
 		/// <summary>
+		/// Gets the latest message-waiting summary that a line received; the softphone tab shows it.
+		/// </summary>
+		public MessageSummary MessageSummary
+		{
+			get => _messageSummary;
+			private set
+			{
+				_messageSummary = value;
+				RaisePropertyChanged(nameof(MessageSummary));
+			}
+		}
+
+		private MessageSummary _messageSummary;
+
+		/// <summary>
 		/// Gets the SIP settings.
 		/// </summary>
 		/// <value>
@@ -287,10 +303,6 @@ namespace GUI.ViewModel
 			SoftphoneEngine = IoC.Instance.Resolve<SoftphoneEngine>();
 			CallNotifies = new List<CallNotifyWindow>();
 
-			// Read into the fields: the setters would write them back to the settings.
-			_keepAliveMode = _settingsHelper.SIPSettings.KeepAliveMode;
-			_keepAliveInterval = _settingsHelper.SIPSettings.KeepAliveInterval.ToString();
-
 			ButtonKeyPadClickCommand = new RelayCommand<object>(ButtonKeyPadClick);
 			ButtonKeyPadMouseDownCommand = new RelayCommand<object>(ButtonKeyPadMouseDown);
 			ButtonKeyPadMouseUpCommand = new RelayCommand<object>(ButtonKeyPadMouseUp);
@@ -319,6 +331,7 @@ namespace GUI.ViewModel
 
 			SoftphoneEngine.IncomingCall += SoftphoneEngineOnIncomingCall;
 			SoftphoneEngine.PhoneCallStateChanged += SoftphoneEngineOnPhoneCallStateChanged;
+			SoftphoneEngine.MessageSummaryReceived += (sender, e) => MessageSummary = e.MessageSummary;
 			SoftphoneEngine.PhoneLineConfigChangedEvent += OnPhoneLineConfigChanged;
 			SoftphoneEngine.PhoneCalls.CollectionChanged += PhoneCallsOnCollectionChanged;
 
@@ -334,6 +347,12 @@ namespace GUI.ViewModel
 			{
 				IsInit = true;
 				IsVisibleProgressBar = true;
+				// The logged-in user's values, read into the fields: the setters would write them
+				// back to the settings.
+				_keepAliveMode = _settingsHelper.SIPSettings.KeepAliveMode;
+				_keepAliveInterval = _settingsHelper.SIPSettings.KeepAliveInterval.ToString();
+				RaisePropertyChanged(nameof(KeepAliveMode));
+				RaisePropertyChanged(nameof(KeepAliveInterval));
 				// ConfigureAwait(true) brings the finally block back to the calling context, so
 				// IsInit and the progress bar are reset there.
 				await InitPhoneLines().ConfigureAwait(true);
@@ -432,6 +451,7 @@ namespace GUI.ViewModel
 				// lines as they were while still logged in.
 				StopCamera();
 				SoftphoneEngine.LogoutDispose();
+				MessageSummary = null;
 			}
 			catch (Exception ex)
 			{
@@ -662,6 +682,9 @@ namespace GUI.ViewModel
 				{
 					RemoveCallNotify(gEventArgs.Item);
 				}
+
+				// The calls list shows each call's state, so its rows are drawn again.
+				Application.Current.Dispatcher.BeginInvoke(new Action(() => CollectionViewSource.GetDefaultView(SoftphoneEngine.PhoneCalls).Refresh()));
 			}
 		}
 

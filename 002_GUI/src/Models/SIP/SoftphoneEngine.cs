@@ -454,6 +454,8 @@ namespace GUI.Models.SIP
         this.DisposePhoneLines();
         // Cleared after the lines are disposed, so no disposed line stays listed as user-added.
         this.ManuallyAddedPhoneLines.Clear();
+        // The next user does not see this user's messages.
+        this.ClearInstantMessages();
         this.MediaHandlers.StopRingback();
         this.MediaHandlers.StopRingtone();
         this.MediaHandlers.StopVideo();
@@ -644,6 +646,7 @@ namespace GUI.Models.SIP
       }
       line.RegistrationStateChanged += this.Line_RegistrationStateChanged;
       line.InstantMessaging.MessageReceived += this.Line_InstantMessageReceived;
+      line.MWISubscription.NotificationReceived += this.MWISubscription_NotificationReceived;
     }
 
     private void UnsubscribeFromLineEvents(IPhoneLine line)
@@ -654,6 +657,7 @@ namespace GUI.Models.SIP
       }
       line.RegistrationStateChanged -= this.Line_RegistrationStateChanged;
       line.InstantMessaging.MessageReceived -= this.Line_InstantMessageReceived;
+      line.MWISubscription.NotificationReceived -= this.MWISubscription_NotificationReceived;
     }
 
     /// <summary>

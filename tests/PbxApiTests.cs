@@ -64,6 +64,34 @@ namespace Tests
         }
 
         [Fact]
+        public async Task LoginThatCannotSaveTheUserLeavesNoUserLoggedIn()
+        {
+            // A folder where the user file goes: saving the user fails.
+            var userFile = Resolve<IFileStorageHelper>().GetFilePath(AppSettings.UserFileName);
+            File.Delete(userFile);
+            Directory.CreateDirectory(userFile);
+            try
+            {
+                Assert.False(await Login("secret"));
+                Assert.False(CurrentUser.IsLoggedIn);
+            }
+            finally
+            {
+                Directory.Delete(userFile);
+            }
+        }
+
+        [Fact]
+        public async Task ACancelledRequestIsReportedAsCancelled()
+        {
+            await Login("secret");
+
+            Resolve<ApiClient>().CancellationTokenSource.Cancel();
+
+            await Assert.ThrowsAsync<OperationCanceledException>(() => Resolve<ApiClient>().GetPhonesListAsync());
+        }
+
+        [Fact]
         public void ServiceListAndSipDomainComeFromTheServer()
         {
             // The service list's address is fixed by configuration, so a server is started there.
@@ -101,6 +129,17 @@ namespace Tests
         }
 
         [Fact]
+        public async Task ControlPanelKeepsTheNamesShownAtTheLastRefresh()
+        {
+            await Login("secret");
+            var shown = new CallModel { CallId = "c1", CType = "phone", CNumber = "1001", Called = "Front desk" };
+
+            var data = await Resolve<IControlPanelHelper>().GetCallData(new[] { shown }, Enumerable.Empty<PhoneLineModel>());
+
+            Assert.Equal("Front desk", data.Calls.Single(x => x.CallId == "c1").Called);
+        }
+
+        [Fact]
         public async Task HangUpRedirectAndMakeCallShowInTheNextCallList()
         {
             await Login("secret");
@@ -131,6 +170,7 @@ namespace Tests
 
             Assert.Contains(phones, x => x.Name == "1001" && x.Owner == CurrentUser.UserModel.Id);
             Assert.Equal(new[] { "5550100", "5550199" }, numbers.Select(x => x.Number));
+            Assert.Equal("1002", (await Resolve<IPhoneHelper>().GetPhonesGetAsync("1002")).Name);
         }
 
         [Fact]

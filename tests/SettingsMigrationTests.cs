@@ -21,7 +21,8 @@ namespace Tests
             ""NotificationSettings"": { ""IsShowNotifications"": true, ""IsShowInfoNotifications"": false },
             ""LayoutSettings"": { ""LayoutSettingsList"": {
                 ""Calls"": { ""IsPin"": true, ""IsVisible"": true, ""Height"": ""200"", ""Width"": 300 },
-                ""Queues"": { ""IsPin"": false, ""IsVisible"": false, ""Height"": ""Auto"", ""Width"": 250 } } },
+                ""Queues"": { ""IsPin"": false, ""IsVisible"": false, ""Height"": ""Auto"", ""Width"": 250 },
+                ""IVRs"": { ""IsPin"": true, ""IsVisible"": true, ""Height"": ""100"", ""Width"": 200 } } },
             ""SIPSettings"": { ""AutoDetectNat"": false, ""NatTraversalMethod"": ""STUN"", ""STUNServerAddress"": ""stun.local"",
                 ""RegisteredPhoneLines"": [{ ""UserName"": ""1001"", ""RegisterPassword"": ""pw"", ""DomainServerHost"": ""pbx.local"", ""DomainServerPort"": 5060 }] },
             ""CallHistorySettings"": { ""DefaultSortColumnName"": ""Start"" },
@@ -65,6 +66,8 @@ namespace Tests
             var calls = settings.LayoutSettings.LayoutSettingsList.Single(x => x.Type == ControlPanelElement.Calls);
             Assert.Equal(new object[] { true, true, "200", 300, "#FF112233" }, new object[] { calls.IsPin, calls.IsVisible, calls.Height, calls.Width, calls.Color });
             Assert.Equal("#FF445566", settings.LayoutSettings.LayoutSettingsList.Single(x => x.Type == ControlPanelElement.Queues).Color);
+            // A panel with no saved colour is migrated with none, and the panel shows the default.
+            Assert.Null(settings.LayoutSettings.LayoutSettingsList.Single(x => x.Type == ControlPanelElement.IVRs).Color);
         }
 
         [Fact]

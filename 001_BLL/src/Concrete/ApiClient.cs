@@ -352,10 +352,10 @@ namespace BLL.Concrete
         protected virtual Exception HandleError(IRestResponse<CommonResponse> response)
         {
             // A null response comes from a cancelled request in ExcecuteAsync, so cancellation
-            // yields no error here and the caller receives the null response.
+            // is reported as such instead of reaching the caller as a null response.
             if (response == null)
             {
-                return null;
+                return new OperationCanceledException();
             }
 
             // Same rule as the typed overload, but only the message goes into the exception,
@@ -373,7 +373,7 @@ namespace BLL.Concrete
         {
             if (response == null)
             {
-                return null;
+                return new OperationCanceledException();
             }
 
             // Any response entry whose code falls outside 200 to 299 counts as a failure even when
@@ -740,9 +740,9 @@ namespace BLL.Concrete
         }
 
         [NotNull]
-        public virtual async Task<PhoneLineModel> GetPhonesGetAsync()
+        public virtual async Task<PhoneLineModel> GetPhonesGetAsync([NotNull] string name)
         {
-            IRestRequest request = GetPhonesGetRequest();
+            IRestRequest request = GetPhonesGetRequest(name);
             IRestResponse<CommonResponse<PhoneLineModel>> response = await ExcecuteCommonAsync<PhoneLineModel>(request).ConfigureAwait(false);
             return response.Data.Data;
         }
@@ -765,9 +765,10 @@ namespace BLL.Concrete
         }
 
         [NotNull]
-        protected virtual RestRequest GetPhonesGetRequest()
+        protected virtual RestRequest GetPhonesGetRequest(string name)
         {
             var request = new RestRequest("phones/get/");
+            request.AddParameter("name", name);
             return request;
         }
 
@@ -790,7 +791,7 @@ namespace BLL.Concrete
             // Exception handling is turned off so a failed hangup reports its first response code
             // instead of throwing; 0 means the server sent no response entries.
             IRestResponse<CommonResponse> response = await ExcecuteCommonAsync(request, false).ConfigureAwait(false);
-            return response.Data.Responses.FirstOrDefault()?.Code ?? 0;
+            return response?.Data.Responses.FirstOrDefault()?.Code ?? 0;
         }
 
         [NotNull]
@@ -800,7 +801,7 @@ namespace BLL.Concrete
             // As with hangup, the first server code is returned rather than thrown, and 0 means no
             // entries came back.
             IRestResponse<CommonResponse> response = await ExcecuteCommonAsync(request, false).ConfigureAwait(false);
-            return response.Data.Responses.FirstOrDefault()?.Code ?? 0;
+            return response?.Data.Responses.FirstOrDefault()?.Code ?? 0;
         }
 
         [NotNull]
@@ -810,7 +811,7 @@ namespace BLL.Concrete
             // The call list in the data is not read; only the first response code is returned,
             // with 0 when there is none.
             IRestResponse<CommonResponse<List<CallModel>>> response = await ExcecuteCommonAsync<List<CallModel>>(request, false).ConfigureAwait(false);
-            return response.Data.Responses.FirstOrDefault()?.Code ?? 0;
+            return response?.Data.Responses.FirstOrDefault()?.Code ?? 0;
         }
 
         [NotNull]

@@ -210,7 +210,7 @@ namespace BLL.Concrete
                     // text is cached without an API call.
                     if (oldCall != null && oldCall.SType == call.SType && oldCall.SNumber == call.SNumber)
                     {
-                        _featureNames.Add(identifier, call.Caller);
+                        _featureNames.Add(identifier, oldCall.Caller);
                     }
                     else
                     {
@@ -253,7 +253,7 @@ namespace BLL.Concrete
                 {
                     if (oldCall != null && oldCall.CType == call.CType && oldCall.CNumber == call.CNumber)
                     {
-                        _featureNames.Add(identifier, call.Called);
+                        _featureNames.Add(identifier, oldCall.Called);
                     }
                     else
                     {

@@ -42,7 +42,7 @@ namespace BLL.Concrete
             // The store is scoped to the user and assembly, so another assembly or Windows user
             // sees a separate set of files.
             Log.Trace($"Loading IsolatedStorageFile '{fileName}'");
-            var isolatedStorageFile = IsolatedStorageFile.GetStore(StoreScope, null, null);
+            using var isolatedStorageFile = IsolatedStorageFile.GetStore(StoreScope, null, null);
             Log.Trace($"Loaded IsolatedStorageFile '{fileName}'");
 
             Log.Trace($"Loading IsolatedStorageFileStream '{fileName}'");
@@ -87,7 +87,7 @@ namespace BLL.Concrete
         public Stream Read(string fileName)
         {
             Log.Trace($"Loading IsolatedStorageFile");
-            var isolatedStorageFile = IsolatedStorageFile.GetStore(StoreScope, null, null);
+            using var isolatedStorageFile = IsolatedStorageFile.GetStore(StoreScope, null, null);
             Log.Trace($"Loaded IsolatedStorageFile");
 
             Log.Trace($"Check existing IsolatedStorageFileStream '{fileName}'");

@@ -54,7 +54,7 @@ namespace BLL.Concrete
         {
             try
             {
-                return await Client.GetPhonesGetAsync();
+                return await Client.GetPhonesGetAsync(name);
             }
             catch (Exception e)
             {

@@ -29,14 +29,14 @@ namespace BLL.Concrete
 
         public string ReadFromRegistry(string registryKey)
         {
-            var key = Registry.LocalMachine.OpenSubKey("Software", true);
+            var key = Registry.LocalMachine.OpenSubKey("Software");
             // When the app subkey is missing this returns null rather than creating it, so a read
             // never changes the registry.
-            if (key.OpenSubKey(ConfigurationManager.AppSettings["AppName"], true) == null)
+            if (key.OpenSubKey(ConfigurationManager.AppSettings["AppName"]) == null)
             {
                 return null;
             }
-            key = key.OpenSubKey(ConfigurationManager.AppSettings["AppName"], true);
+            key = key.OpenSubKey(ConfigurationManager.AppSettings["AppName"]);
             // A missing value also gives null, so callers cannot tell a missing key from a missing
             // value.
             return key.GetValue(registryKey)?.ToString();

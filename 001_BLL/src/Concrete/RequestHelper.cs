@@ -1,5 +1,6 @@
 using System;
 using System.Net;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Configuration;
 using Common.Models.Api;
@@ -18,6 +19,11 @@ namespace BLL.Concrete
     public class RequestHelper
     {
 	    private static readonly Logger Log = LogManager.GetCurrentClassLogger();
+
+	    /// <summary>
+	    /// The pause before a failed request is sent again.
+	    /// </summary>
+	    private static readonly TimeSpan RetryDelay = TimeSpan.FromSeconds(1);
 
 	    /// <summary>
 	    /// Returns null on any non-OK status without retrying. Only exceptions lead to a retry.
@@ -66,8 +72,10 @@ namespace BLL.Concrete
 			    var time = DateTime.Now - model.StartRequest;
 				var maxTime = TimeSpan.FromMinutes(Convert.ToInt32(ConfigurationManager.AppSettings["RequestTryMinutes"]));
 
-			    // Each retry is a recursive call with the same model. Retries continue until the
-			    // window from StartRequest has passed.
+			    // Each retry is a recursive call with the same model, after a pause. Retries continue
+			    // until the window from StartRequest has passed.
+			    if (time < maxTime)
+				    Thread.Sleep(RetryDelay);
 			    return time < maxTime ? SendRequest<T>(model) : null;
 		    }
 	    }
@@ -108,6 +116,8 @@ namespace BLL.Concrete
 
 				// A failed asynchronous request is retried through the synchronous overload, so
 				// the retry blocks the calling thread.
+				if (time < maxTime)
+					await Task.Delay(RetryDelay).ConfigureAwait(false);
 				return time < maxTime ? SendRequest<T>(model) : null;
 			}
 		}
@@ -147,6 +157,8 @@ namespace BLL.Concrete
 				var time = DateTime.Now - model.StartRequest;
 				var maxTime = TimeSpan.FromMinutes(Convert.ToInt32(ConfigurationManager.AppSettings["RequestTryMinutes"]));
 
+				if (time < maxTime)
+					Thread.Sleep(RetryDelay);
 				return time < maxTime ? SendRequest(model) : null;
 			}
 		}

@@ -165,7 +165,7 @@ namespace BLL.Concrete
                         Height = x.Value.Height,
                         Width = x.Value.Width,
                         Name = x.Key.ToString(),
-                        Color = setting.ColorSettings.Colors[x.Key],
+                        Color = setting.ColorSettings.Colors.TryGetValue(x.Key, out var color) ? color : null,
                     }).ToList()
                 },
             };

@@ -29,10 +29,10 @@ namespace BLL.Concrete
             try
             {
                 var user = await Client.GetUserLoginAsync(model.Login, model.Password);
-                // The current user is set before the file is written, so a write failure still
-                // leaves the user logged in in memory while the call reports false.
-                InitializeCurrentUser(user, model.Service);
+                // The file is written before the current user is set, so a write failure leaves
+                // no user logged in while the call reports false.
                 UpdateUserInFile(user);
+                InitializeCurrentUser(user, model.Service);
                 return true;
             }
             catch(System.Exception e)

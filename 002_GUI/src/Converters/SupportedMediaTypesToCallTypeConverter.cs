@@ -21,11 +21,11 @@ namespace GUI.Converters
             {
                 return CallType.Video;
             }
-            if (!types.Contains(MediaType.Audio) && types.Contains(MediaType.Video))
+            if (types.Contains(MediaType.Audio) && !types.Contains(MediaType.Video))
             {
                 return CallType.Audio;
             }
-            // Any other set, including audio alone or an empty set, gives CallType.None.
+            // Any other set, including video alone or an empty set, gives CallType.None.
             return CallType.None;
         }
 

@@ -37,12 +37,12 @@ namespace GUI.Models
             get { return PredefinedValue.Value; }
             set
             {
-                // Only non-empty input under 31 characters goes through the phone check; a failing
-                // value is dropped, leaving the stored number unchanged and raising no
-                // notification.
-                if (!string.IsNullOrEmpty(value) && value.Length < 31)
+                // Non-empty input is kept only when it is under 31 characters and passes the phone
+                // check; a failing value is dropped, leaving the stored number unchanged and raising
+                // no notification.
+                if (!string.IsNullOrEmpty(value))
                 {
-                    if (PhoneNumberValidator.Validate(value))
+                    if (value.Length < 31 && PhoneNumberValidator.Validate(value))
                     {
                         PredefinedValue.Value = value;
                         OnPropertyChanged();

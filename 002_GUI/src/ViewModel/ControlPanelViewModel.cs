@@ -1484,7 +1484,7 @@ namespace GUI.ViewModel
                     }
                 }
                 await Task.Delay(TimeSpan.FromSeconds(UpdateBigDelaySeconds))
-                    .ConfigureAwait(continueOnCapturedContext: false);
+                    .ConfigureAwait(continueOnCapturedContext: true);
             }
         }
 
@@ -1500,7 +1500,7 @@ namespace GUI.ViewModel
                     }
                 }
                 await Task.Delay(TimeSpan.FromSeconds(UpdateMediumDelaySeconds))
-                    .ConfigureAwait(continueOnCapturedContext: false);
+                    .ConfigureAwait(continueOnCapturedContext: true);
             }
         }
 
@@ -1532,7 +1532,7 @@ namespace GUI.ViewModel
                 }
 
                 await Task.Delay(TimeSpan.FromSeconds(UpdateSmallDelaySeconds))
-                    .ConfigureAwait(continueOnCapturedContext: false);
+                    .ConfigureAwait(continueOnCapturedContext: true);
             }
         }
 
@@ -1554,7 +1554,7 @@ namespace GUI.ViewModel
         {
             try
             {
-                var features = await _controlPanelHelper.GetControlPanelFeaturesAsync().ConfigureAwait(false);
+                var features = await _controlPanelHelper.GetControlPanelFeaturesAsync().ConfigureAwait(true);
 
                 ConferenceList = new ObservableCollection<ConferenceModel>(features.ConferenceList);
                 HuntGroupList = new ObservableCollection<HuntGroupModel>(features.HuntGroupList);

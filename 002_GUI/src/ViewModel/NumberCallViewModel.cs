@@ -153,6 +153,7 @@ namespace GUI.ViewModel
             {
                 _isVisibleProgressBar = value;
                 RaisePropertyChanged("IsVisibleProgressBar");
+                RaisePropertyChanged("IsCallButtonEnabled");
             }
         }
         public RelayCommand CallComand { get; set; }
@@ -231,9 +232,6 @@ namespace GUI.ViewModel
             try
             {
                 await RefreshAsync().ConfigureAwait(false);
-                // The delay runs only after a successful refresh. When the refresh throws, the
-                // loop retries immediately with no pause.
-                await Task.Delay(TimeSpan.FromSeconds(UpdateMediumDelaySeconds));
             }
             catch (Exception ex)
             {
@@ -241,6 +239,8 @@ namespace GUI.ViewModel
                     , ex.Message
                     , ex.InnerException != null ? ex.InnerException.Message : string.Empty);
             }
+            // The delay runs after a failed refresh too, so the loop never retries without a pause.
+            await Task.Delay(TimeSpan.FromSeconds(UpdateMediumDelaySeconds));
         }
 
         private async Task UpdateWithMediumPeriodLoopAsync()

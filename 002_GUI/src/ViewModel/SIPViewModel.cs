@@ -676,9 +676,9 @@ namespace GUI.ViewModel
 		{
 			if (gEventArgs != null && gEventArgs.Item != null)
 			{
-				// Any state other than InCall, including a call that has just been answered or has
+				// Any state other than Ringing, including a call that has just been answered or has
 				// ended, closes that call's pop-up.
-				if (gEventArgs.Item.CallState != CallState.InCall)
+				if (gEventArgs.Item.CallState != CallState.Ringing)
 				{
 					RemoveCallNotify(gEventArgs.Item);
 				}

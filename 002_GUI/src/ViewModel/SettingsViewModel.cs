@@ -273,9 +273,9 @@ namespace GUI.ViewModel
 					UpdateCallHistory();
 				}else if (!string.IsNullOrEmpty(value) && value.ToCharArray().All(char.IsDigit))
 				{
-					int result = !string.IsNullOrEmpty(value) ? int.Parse(value) : 0;
+					int result = int.TryParse(value, out var parsed) ? parsed : -1;
 					// Accepted range is 0 to 6 inclusive. For example, "3" stores 3 and "7" is
-					// ignored, leaving the previous value.
+					// ignored, leaving the previous value; so is a number too long to read.
 					if (result >= 0 && result < 7)
 					{
 						_costRound = result.ToString();

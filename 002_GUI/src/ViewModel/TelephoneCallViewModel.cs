@@ -150,6 +150,7 @@ namespace GUI.ViewModel
             {
                 _isVisibleProgressBar = value;
                 RaisePropertyChanged("IsVisibleProgressBar");
+                RaisePropertyChanged("IsCallButtonEnabled");
             }
         }
         public RelayCommand CallComand { get; set; }
@@ -267,9 +268,6 @@ namespace GUI.ViewModel
                     try
                     {
                         await RefreshAsync().ConfigureAwait(false);
-                        // A successful tick waits 60s here and another 60s below, giving about
-                        // 120s between refreshes. A failed tick waits only the 60s below.
-                        await Task.Delay(TimeSpan.FromSeconds(UpdateMediumDelaySeconds));
                     }
                     catch(Exception ex)
                     {

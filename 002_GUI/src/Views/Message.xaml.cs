@@ -62,10 +62,12 @@ namespace GUI.Views
                     var val = mediaPlayer.NaturalDuration.TimeSpan.TotalSeconds;
                     SliderProgress.Minimum = 0;
                     SliderProgress.Maximum = val;
-                    // Writing Value fires sliProgress_ValueChanged, which assigns Position back,
-                    // so every tick re-seeks the player to where it already is and refreshes the
-                    // elapsed-time label.
+                    // Writing Value fires sliProgress_ValueChanged, which refreshes the
+                    // elapsed-time label; the flag keeps it from seeking the player to where it
+                    // already is.
+                    _isTickUpdate = true;
                     SliderProgress.Value = mediaPlayer.Position.TotalSeconds;
+                    _isTickUpdate = false;
                 }
             }
         }
@@ -97,11 +99,13 @@ namespace GUI.Views
         }
 
         private bool _mediaPlayerIsPlaying;
+        private bool _isTickUpdate;
         private void sliProgress_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
             // Runs for user drags and for programmatic changes alike, including the tick update
-            // and the reset to 0 in Stop.
-            mediaPlayer.Position = TimeSpan.FromSeconds(SliderProgress.Value);
+            // and the reset to 0 in Stop; all but the tick update seek the player.
+            if (!_isTickUpdate)
+                mediaPlayer.Position = TimeSpan.FromSeconds(SliderProgress.Value);
             // Format covers hours, minutes and seconds; 75 seconds shows as 00:01:15.
             lblProgressStatus.Text = TimeSpan.FromSeconds(SliderProgress.Value).ToString(@"hh\:mm\:ss");
         }

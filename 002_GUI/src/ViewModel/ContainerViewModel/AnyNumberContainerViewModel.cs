@@ -20,12 +20,12 @@ namespace GUI.ViewModel.ContainerViewModel
             IsPin = SettingsHelper.Settings.LayoutSettings.GetIsPin(ElementType);
             // An unpinned panel gets "Auto" so it sizes to its content; only a pinned panel uses
             // the stored height.
-            Height = IsPin ? SettingsHelper.Settings.LayoutSettings.GetHeight(ElementType) : "Auto";
+            Height = SettingsHelper.Settings.LayoutSettings.GetHeight(ElementType);
             IsVisible = SettingsHelper.Settings.LayoutSettings.GetVisible(ElementType);
             var list = new ObservableCollection<AnyNumberModel>();
-            // Only the first saved line is used. With no lines the number is null, and an empty
-            // array makes First throw.
-            list.Add(new AnyNumberModel {IsCanDrag = true, Number = layoutModel.Lines?.First().Value});
+            // Only the first saved line is used. With no lines, or an empty array, the number is
+            // null.
+            list.Add(new AnyNumberModel {IsCanDrag = true, Number = layoutModel.Lines?.FirstOrDefault()?.Value});
             List = list;
         }
         public override ControlPanelElement ElementType => ControlPanelElement.AnyNumber;

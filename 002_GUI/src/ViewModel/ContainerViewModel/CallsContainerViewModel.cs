@@ -18,7 +18,7 @@ namespace GUI.ViewModel.ContainerViewModel
             IsPin = SettingsHelper.Settings.LayoutSettings.GetIsPin(ElementType);
             // An unpinned panel gets "Auto" so it grows with its content; the stored height
             // applies only when pinned.
-            Height = IsPin ? SettingsHelper.Settings.LayoutSettings.GetHeight(ElementType) : "Auto";
+            Height = SettingsHelper.Settings.LayoutSettings.GetHeight(ElementType);
             IsVisible = SettingsHelper.Settings.LayoutSettings.GetVisible(ElementType);
         }
 

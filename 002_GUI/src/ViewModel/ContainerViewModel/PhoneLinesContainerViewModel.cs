@@ -17,7 +17,7 @@ namespace GUI.ViewModel.ContainerViewModel
             IsPin = SettingsHelper.Settings.LayoutSettings.GetIsPin(ElementType);
             // The stored height applies only when pinned; otherwise "Auto" lets the panel fit its
             // content.
-            Height = IsPin ? SettingsHelper.Settings.LayoutSettings.GetHeight(ElementType) : "Auto";
+            Height = SettingsHelper.Settings.LayoutSettings.GetHeight(ElementType);
             IsVisible = SettingsHelper.Settings.LayoutSettings.GetVisible(ElementType);
         }
         public override ControlPanelElement ElementType => ControlPanelElement.PhoneLines;

@@ -25,9 +25,9 @@ namespace GUI.ViewModel.ContainerViewModel
             // A missing width, as a new group has, becomes the default panel width.
             Width = model.Width ?? LayoutSettingsModel.DefaultWidth;
             IsPin = model.IsPin;
-            // Unlike the fixed panels, a group keeps a stored height even when unpinned; "Auto" is
-            // used only when none was stored.
-            Height = model.IsPin || !string.IsNullOrEmpty(model.Height) ? model.Height : "Auto";
+            // A group keeps a stored height even when unpinned; "Auto" is used only when none was
+            // stored.
+            Height = !string.IsNullOrEmpty(model.Height) ? model.Height : "Auto";
             IsVisible = model.IsVisible;
             CanEdit = true;
             CanDelete = true;

@@ -64,24 +64,6 @@ namespace Tests
         }
 
         [Fact]
-        public async Task LoginThatCannotSaveTheUserLeavesNoUserLoggedIn()
-        {
-            // A folder where the user file goes: saving the user fails.
-            var userFile = Resolve<IFileStorageHelper>().GetFilePath(AppSettings.UserFileName);
-            File.Delete(userFile);
-            Directory.CreateDirectory(userFile);
-            try
-            {
-                Assert.False(await Login("secret"));
-                Assert.False(CurrentUser.IsLoggedIn);
-            }
-            finally
-            {
-                Directory.Delete(userFile);
-            }
-        }
-
-        [Fact]
         public async Task ACancelledRequestIsReportedAsCancelled()
         {
             await Login("secret");

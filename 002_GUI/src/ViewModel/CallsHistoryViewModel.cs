@@ -177,6 +177,7 @@ namespace GUI.ViewModel
             if (obj == null)
             {
                 Log.Warn("Model is null when call");
+                return;
             }
             try
             {

@@ -190,7 +190,7 @@ namespace GUI.ViewModel
             switch (currency)
             {
                 case "AUD": return enCurrencySymbol;
-                case "BWP": return CultureInfo.CreateSpecificCulture("af-ZA").NumberFormat.CurrencySymbol;
+                case "BWP": return CultureInfo.CreateSpecificCulture("tn-BW").NumberFormat.CurrencySymbol;
                 case "CAD": return enCurrencySymbol;
                 case "CHF": return CultureInfo.CreateSpecificCulture("fr-CH").NumberFormat.CurrencySymbol;
                 case "CNY": return CultureInfo.CreateSpecificCulture("zh-CN").NumberFormat.CurrencySymbol;

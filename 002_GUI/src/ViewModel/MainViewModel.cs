@@ -97,7 +97,7 @@ namespace GUI.ViewModel
             get
             {
                 if (!string.IsNullOrEmpty(CurrentUser.ServerUrl) &&
-                    System.Uri.TryCreate(CurrentUser.ServerUrl, UriKind.RelativeOrAbsolute, out var serverUri))
+                    System.Uri.TryCreate(CurrentUser.ServerUrl, UriKind.Absolute, out var serverUri))
                 {
                     return serverUri.Host;
                 }
@@ -381,7 +381,7 @@ namespace GUI.ViewModel
 
             {
 
-                Log.Error(ex.StackTrace);
+                Log.Error(ex);
 
             }
 

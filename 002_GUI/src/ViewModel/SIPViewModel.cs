@@ -680,7 +680,7 @@ namespace GUI.ViewModel
 				// ended, closes that call's pop-up.
 				if (gEventArgs.Item.CallState != CallState.Ringing)
 				{
-					RemoveCallNotify(gEventArgs.Item);
+					Application.Current.Dispatcher.BeginInvoke(new Action(() => RemoveCallNotify(gEventArgs.Item)));
 				}
 
 				// The calls list shows each call's state, so its rows are drawn again.
@@ -910,8 +910,8 @@ namespace GUI.ViewModel
 
 				if (callNotifyToRemove != null)
 				{
-					// Closing the window has to run on the UI thread because this handler can be
-					// called from the SIP engine.
+					// The state handler queues this on the UI thread, where the pop-ups are added
+					// too, so the list is only read and changed there.
 					Application.Current.Dispatcher.Invoke(() => { callNotifyToRemove.Close(); });
 					CallNotifies.Remove(callNotifyToRemove);
 				}

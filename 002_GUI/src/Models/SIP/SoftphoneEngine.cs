@@ -952,6 +952,7 @@ namespace GUI.Models.SIP
         if (call.CallState.IsCallEnded())
         {
           Logger.Info("Call with id '" + call.CallID + "' already ended");
+          this.UnsubscribeFromCallEvents(call);
           return;
         }
         Logger.Trace("Inserting to PhoneCalls call with id '" + call.CallID + "'");

@@ -222,13 +222,9 @@ namespace Common.Models.Cdrs {
         [DataMember(Name = "seconds_used")]
         public long SecondsUsed { get; set; }
 
-        /// <summary>
-        /// The JSON key is "bridged_callid". The property name is kept as it stands because callers
-        /// bind to it.
-        /// </summary>
         [DeserializeAs(Name = "bridged_callid")]
         [DataMember(Name = "bridged_callid")]
-        public string BridgetCallId { get; set; }
+        public string BridgedCallId { get; set; }
 
         [DeserializeAs(Name = "owner_cost_including_tax")]
         [DataMember(Name = "owner_cost_including_tax")]

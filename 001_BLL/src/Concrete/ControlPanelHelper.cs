@@ -23,7 +23,7 @@ namespace BLL.Concrete
     public class ControlPanelHelper : IControlPanelHelper
     {
         #region Properties
-        protected static new readonly ILogger Log = LogManager.GetCurrentClassLogger();
+        protected static readonly ILogger Log = LogManager.GetCurrentClassLogger();
         /// <summary>
         /// Keyed "type-number" for callers and "called-number" for called parties; an empty value
         /// caches a failed or nameless lookup so it is not retried.

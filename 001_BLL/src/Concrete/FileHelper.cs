@@ -14,7 +14,7 @@ namespace BLL.Concrete
     {
         #region Logging
 
-        protected static new readonly ILogger Log = LogManager.GetCurrentClassLogger();
+        protected static readonly ILogger Log = LogManager.GetCurrentClassLogger();
 
         #endregion Logging
 

@@ -448,7 +448,7 @@ namespace BLL.Concrete
         }
 
         [NotNull]
-        public virtual async Task GetMessagesCopyAsync([NotNull] string smailbox, [NotNull] string sfolder, [NotNull] string dmailbox, [NotNull] string dfolder, [NotNull] IEnumerable<string> messages)
+        public virtual async Task MessagesCopyAsync([NotNull] string smailbox, [NotNull] string sfolder, [NotNull] string dmailbox, [NotNull] string dfolder, [NotNull] IEnumerable<string> messages)
         {
             IRestRequest request = GetMessagesCopyRequest(smailbox, sfolder, dmailbox, dfolder, messages);
             await ExcecuteCommonAsync(request).ConfigureAwait(false);
@@ -470,7 +470,7 @@ namespace BLL.Concrete
         }
 
         [NotNull]
-        public virtual async Task GetMessagesDeleteAsync([NotNull] string mailbox, [NotNull] string folder, [NotNull] IEnumerable<string> messages, [CanBeNull] int? customer = null)
+        public virtual async Task MessagesDeleteAsync([NotNull] string mailbox, [NotNull] string folder, [NotNull] IEnumerable<string> messages, [CanBeNull] int? customer = null)
         {
             IRestRequest request = GetMessagesDeleteRequest(mailbox, folder, messages, customer);
             await ExcecuteCommonAsync(request).ConfigureAwait(false);

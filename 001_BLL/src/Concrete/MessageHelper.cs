@@ -111,7 +111,7 @@ namespace BLL.Concrete
             {
                 // True only when the call completes without throwing. A message whose MailboxObj
                 // was never set ends in false.
-                await Client.GetMessagesDeleteAsync(message.MailboxObj.Mailbox, message.Folder.ToString(), new[] { message.Name }).ConfigureAwait(false);
+                await Client.MessagesDeleteAsync(message.MailboxObj.Mailbox, message.Folder.ToString(), new[] { message.Name }).ConfigureAwait(false);
                 return true;
             }
             catch (Exception e)
@@ -127,7 +127,7 @@ namespace BLL.Concrete
             {
                 // The source mailbox and folder come from the message itself and the destination
                 // from the arguments.
-                await Client.GetMessagesCopyAsync(message.MailboxObj.Mailbox, message.Folder.ToString(),
+                await Client.MessagesCopyAsync(message.MailboxObj.Mailbox, message.Folder.ToString(),
                         dmailbox.Mailbox, dfolder.ToString(), new[] { message.Name }).ConfigureAwait(false);
                 return true;
             }

@@ -344,9 +344,9 @@ namespace BLL.Concrete
 
         #region Error handlers
 
-        protected virtual Exception HandleError(IRestResponse reponse)
+        protected virtual Exception HandleError(IRestResponse response)
         {
-            return new ApiException(reponse);
+            return new ApiException(response);
         }
 
         protected virtual Exception HandleError(IRestResponse<CommonResponse> response)
@@ -663,9 +663,9 @@ namespace BLL.Concrete
 
         [Obsolete]
         [NotNull]
-        public virtual IEnumerable<PluginModel> GetPluginsList([CanBeNull] bool? avaliable = null)
+        public virtual IEnumerable<PluginModel> GetPluginsList([CanBeNull] bool? available = null)
         {
-            IRestRequest request = GetPluginsListRequest(avaliable);
+            IRestRequest request = GetPluginsListRequest(available);
             IRestResponse<CommonResponse<List<PluginModel>>> response = ExcecuteCommon<List<PluginModel>>(request);
             return response.Data.Data;
         }

@@ -9,7 +9,7 @@ namespace BLL.Abstract
         /// Plain and protected writes are separate, so data written one way should be read back the
         /// same way.
         /// </summary>
-        void Write([NotNull]string fileName, [NotNull]Stream bytes);
+        void Write([NotNull]string fileName, [NotNull]Stream stream);
         void WriteProtected<T>([NotNull]string fileName, [NotNull]T data);
         /// <summary>
         /// Returns null when the file cannot be read.

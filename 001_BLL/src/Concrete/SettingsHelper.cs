@@ -164,8 +164,7 @@ namespace BLL.Concrete
                 // Re-reads the file so entries of other users are kept when this user's entry is
                 // rewritten.
                 var settings = IoC.Instance.Resolve<IFileStorageHelper>().ReadData<IEnumerable<UserSettingsModel>>(AppSettings.AppSettingsFileName);
-                var settingsAsArray = settings ?? Enumerable.Empty<UserSettingsModel>();
-                SaveUserAppSettingsToFile(settingsAsArray);
+                SaveUserAppSettingsToFile(settings ?? Enumerable.Empty<UserSettingsModel>());
             }
             catch (Exception e)
             {

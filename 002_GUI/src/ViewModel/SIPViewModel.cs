@@ -575,7 +575,7 @@ namespace GUI.ViewModel
 			}
 			catch (Exception ex)
 			{
-				ShowExeption(ex);
+				ShowException(ex);
 			}
 		}
 
@@ -765,7 +765,7 @@ namespace GUI.ViewModel
 					}
 					catch (Exception ex)
 					{
-						ShowExeption(ex);
+						ShowException(ex);
 					}
 				});
 			}
@@ -848,7 +848,7 @@ namespace GUI.ViewModel
 			}
 			catch (Exception ex)
 			{
-				ShowExeption(ex);
+				ShowException(ex);
 			}
 			finally
 			{
@@ -874,7 +874,7 @@ namespace GUI.ViewModel
 			}
 			catch (Exception ex)
 			{
-				ShowExeption(ex);
+				ShowException(ex);
 			}
 			finally
 			{
@@ -919,10 +919,10 @@ namespace GUI.ViewModel
 		}
 
 		/// <summary>
-		/// Shows the exeption.
+		/// Shows the exception.
 		/// </summary>
 		/// <param name="ex">The ex.</param>
-		public void ShowExeption(Exception ex)
+		public void ShowException(Exception ex)
 		{
 			Log.Error(ex);
 
@@ -999,7 +999,7 @@ namespace GUI.ViewModel
 			}
 			catch (Exception ex)
 			{
-				ShowExeption(ex);
+				ShowException(ex);
 			}
 		}
 
@@ -1016,7 +1016,7 @@ namespace GUI.ViewModel
 			}
 			catch (Exception ex)
 			{
-				ShowExeption(ex);
+				ShowException(ex);
 			}
 		}
 
@@ -1034,7 +1034,7 @@ namespace GUI.ViewModel
 			}
 			catch (Exception ex)
 			{
-				ShowExeption(ex);
+				ShowException(ex);
 			}
 		}
 
@@ -1052,7 +1052,7 @@ namespace GUI.ViewModel
 			}
 			catch (Exception ex)
 			{
-				ShowExeption(ex);
+				ShowException(ex);
 			}
 		}
 
@@ -1070,7 +1070,7 @@ namespace GUI.ViewModel
 			}
 			catch (Exception ex)
 			{
-				ShowExeption(ex);
+				ShowException(ex);
 			}
 		}
 
@@ -1130,7 +1130,7 @@ namespace GUI.ViewModel
 			}
 			catch (Exception ex)
 			{
-				ShowExeption(ex);
+				ShowException(ex);
 			}
 		}
 
@@ -1178,7 +1178,7 @@ namespace GUI.ViewModel
 			}
 			catch (Exception ex)
 			{
-				ShowExeption(ex);
+				ShowException(ex);
 			}
 		}
 
@@ -1452,7 +1452,7 @@ namespace GUI.ViewModel
 			}
 			catch (Exception ex)
 			{
-				ShowExeption(ex);
+				ShowException(ex);
 			}
 			finally
 			{
@@ -1585,7 +1585,7 @@ namespace GUI.ViewModel
 			}
 			catch (Exception ex)
 			{
-				ShowExeption(ex);
+				ShowException(ex);
 			}
 
 			// The number is cleared even when dialing throws.

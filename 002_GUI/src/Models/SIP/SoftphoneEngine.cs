@@ -346,7 +346,7 @@ namespace GUI.Models.SIP
 
       // create soft phone
       Logger.Trace("Creating ISoftPhone");
-      this._softPhone = this.CraeteSoftPhone(useFixIP);
+      this._softPhone = this.CreateSoftPhone(useFixIP);
       this._softPhone.IncomingCall += this.SoftPhone_IncomingCall;
       Logger.Trace("Created ISoftPhone");
 
@@ -401,7 +401,7 @@ namespace GUI.Models.SIP
       Logger.Trace("Initialized settings codecs");
     }
 
-    private ISoftPhone CraeteSoftPhone(bool useFixIP)
+    private ISoftPhone CreateSoftPhone(bool useFixIP)
     {
       ISoftPhone ret;
       // A fixed local IP is used only when requested and LocalIP is set; otherwise the factory

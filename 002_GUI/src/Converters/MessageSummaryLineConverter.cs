@@ -17,11 +17,11 @@ namespace GUI.Converters
         /// </summary>
         public object Convert(object value, System.Type targetType, object parameter, CultureInfo culture)
         {
-            var item = value as List<MessageSummaryLine>;
-            if (item == null)
+            var lines = value as List<MessageSummaryLine>;
+            if (lines == null)
                 return value;
             var list = new List<string>();
-            foreach (var line in item)
+            foreach (var line in lines)
             {
                 var text = string.Format("Type: {0}; New messages: {1}; Old messages: {2}", line.MessageContextClass, line.NewMessages, line.OldMessages);
                 list.Add(text);

@@ -33,19 +33,19 @@ namespace GUI.Converters
 
             // "640x480" splits into "640" and "480". Text without an 'x' gives a single part and
             // returns null.
-            string[] resolution = stringResolution.Split('x');
+            string[] parts = stringResolution.Split('x');
 
-            if (resolution.Length < 2)
+            if (parts.Length < 2)
             {
                 return null;
             }
 
             // A part that fails to parse stays 0, so "abcx480" becomes 0x480.
             int width;
-            int.TryParse(resolution[0], out width);
+            int.TryParse(parts[0], out width);
 
             int height;
-            int.TryParse(resolution[1], out height);
+            int.TryParse(parts[1], out height);
 
             return new Resolution(width, height);
         }

@@ -39,12 +39,12 @@ namespace GUI.Converters
         {
             // Parses one "WIDTHxHEIGHT" string. A part that does not parse becomes 0, so "x720"
             // gives 0x720.
-            string[] resolution = ((string)value).Split('x');
+            string[] parts = ((string)value).Split('x');
             int width;
-            int.TryParse(resolution[0], out width);
+            int.TryParse(parts[0], out width);
 
             int height;
-            int.TryParse(resolution[1], out height);
+            int.TryParse(parts[1], out height);
 
             return new Resolution(width, height);
         }

@@ -65,14 +65,14 @@ namespace GUI.ViewModel
 		/// On phone line config changed
 		/// </summary>
 		/// <param name="sender"></param>
-		/// <param name="b"></param>
-		private void OnPhoneLineConfigChanged(object sender, bool b)
+		/// <param name="isBusy"></param>
+		private void OnPhoneLineConfigChanged(object sender, bool isBusy)
 		{
 			// While the phone-line configuration is busy, the progress bar shows and network
 			// settings are disabled. When it is done, both go back.
-			this.IsVisibleProgressBar = b;
+			this.IsVisibleProgressBar = isBusy;
 			var settingsViewModel = this.SettingsViewModel;
-			settingsViewModel.IsNetworkSettingsEnabled = !b;
+			settingsViewModel.IsNetworkSettingsEnabled = !isBusy;
 		}
 
 		/// <summary>
@@ -406,10 +406,10 @@ namespace GUI.ViewModel
 			{
 				if (!string.IsNullOrEmpty(value))
 				{
-					int n;
+					int interval;
 					// A value that fails validation leaves both the text and the applied interval
-					// as they were. n is the parsed number of the accepted text.
-					if (!PhoneNumberValidator.ValidateKeepAliveInterval(value, out n))
+					// as they were. interval is the parsed number of the accepted text.
+					if (!PhoneNumberValidator.ValidateKeepAliveInterval(value, out interval))
 					{
 						return;
 					}
@@ -419,10 +419,10 @@ namespace GUI.ViewModel
 
 					if (SoftphoneEngine?.SelectedLine != null)
 					{
-						SoftphoneEngine.SelectedLine.Config.KeepAliveInterval = n;
+						SoftphoneEngine.SelectedLine.Config.KeepAliveInterval = interval;
 					}
 
-					_settingsHelper.SIPSettings.KeepAliveInterval = n;
+					_settingsHelper.SIPSettings.KeepAliveInterval = interval;
 				}
 				else
 				{
@@ -671,16 +671,16 @@ namespace GUI.ViewModel
 		/// Softphones the engine on phone call state changed.
 		/// </summary>
 		/// <param name="sender">The sender.</param>
-		/// <param name="gEventArgs">The g event arguments.</param>
-		private void SoftphoneEngineOnPhoneCallStateChanged(object sender, GEventArgs<IPhoneCall> gEventArgs)
+		/// <param name="e">The event arguments.</param>
+		private void SoftphoneEngineOnPhoneCallStateChanged(object sender, GEventArgs<IPhoneCall> e)
 		{
-			if (gEventArgs != null && gEventArgs.Item != null)
+			if (e != null && e.Item != null)
 			{
 				// Any state other than Ringing, including a call that has just been answered or has
 				// ended, closes that call's pop-up.
-				if (gEventArgs.Item.CallState != CallState.Ringing)
+				if (e.Item.CallState != CallState.Ringing)
 				{
-					Application.Current.Dispatcher.BeginInvoke(new Action(() => RemoveCallNotify(gEventArgs.Item)));
+					Application.Current.Dispatcher.BeginInvoke(new Action(() => RemoveCallNotify(e.Item)));
 				}
 
 				// The calls list shows each call's state, so its rows are drawn again.
@@ -816,8 +816,8 @@ namespace GUI.ViewModel
 		/// <summary>
 		/// Registers the phone line.
 		/// </summary>
-		/// <param name="sender">The sender.</param>
-		private void RegisterPhoneLine(object sender)
+		/// <param name="obj">The object.</param>
+		private void RegisterPhoneLine(object obj)
 		{
 			try
 			{
@@ -859,8 +859,8 @@ namespace GUI.ViewModel
 		/// <summary>
 		/// Unregister phone line.
 		/// </summary>
-		/// <param name="sender">The sender.</param>
-		private async void UnregisterPhoneLine(object sender)
+		/// <param name="obj">The object.</param>
+		private async void UnregisterPhoneLine(object obj)
 		{
 			try
 			{
@@ -937,19 +937,19 @@ namespace GUI.ViewModel
 		/// <summary>
 		/// Gets the SIP account.
 		/// </summary>
-		/// <param name="model">The model.</param>
+		/// <param name="accountWindow">The account window.</param>
 		/// <returns></returns>
-		private SIPAccount GetSIPAccount(AccountWindow model)
+		private SIPAccount GetSIPAccount(AccountWindow accountWindow)
 		{
 			var sipAccount = new SIPAccount
 			{
-				DisplayName = model.DisplayName ?? string.Empty,
-				UserName = model.UserName ?? string.Empty,
-				RegisterName = model.UserName ?? string.Empty,
-				RegisterPassword = model.Password ?? string.Empty,
-				RegistrationRequired = model.RegistrationRequired,
-				DomainServerHost = model.Domain,
-				DomainServerPort = model.Port ?? 5060
+				DisplayName = accountWindow.DisplayName ?? string.Empty,
+				UserName = accountWindow.UserName ?? string.Empty,
+				RegisterName = accountWindow.UserName ?? string.Empty,
+				RegisterPassword = accountWindow.Password ?? string.Empty,
+				RegistrationRequired = accountWindow.RegistrationRequired,
+				DomainServerHost = accountWindow.Domain,
+				DomainServerPort = accountWindow.Port ?? 5060
 			};
 
 			return sipAccount;
@@ -1097,11 +1097,11 @@ namespace GUI.ViewModel
 				Log.Trace("Loading same domain phone calls");
 				// Only calls whose line has the same domain host as the selected call are offered
 				// as transfer targets.
-				var samePhoneCall = SoftphoneEngine.PhoneCalls.Where(pc => pc.PhoneLine.SIPAccount.DomainServerHost.Equals(SoftphoneEngine.SelectedCall.PhoneLine.SIPAccount.DomainServerHost));
-				Log.Trace($"Loaded same domain phone calls '{samePhoneCall.ToArgument()}'");
+				var sameDomainCalls = SoftphoneEngine.PhoneCalls.Where(pc => pc.PhoneLine.SIPAccount.DomainServerHost.Equals(SoftphoneEngine.SelectedCall.PhoneLine.SIPAccount.DomainServerHost));
+				Log.Trace($"Loaded same domain phone calls '{sameDomainCalls.ToArgument()}'");
 
 				Log.Trace("Creating TransferWindow");
-				var transferWindow = new TransferWindow(samePhoneCall, SoftphoneEngine.SelectedCall);
+				var transferWindow = new TransferWindow(sameDomainCalls, SoftphoneEngine.SelectedCall);
 				Log.Trace("Created TransferWindow");
 
 				Log.Trace("Showing TransferWindow");
@@ -1392,23 +1392,23 @@ namespace GUI.ViewModel
 					return;
 				}
 
-				var sIPHost = _settingsHelper.GetSIPDomain();
-				if (string.IsNullOrEmpty(sIPHost))
-					sIPHost = new Uri(_settingsHelper.GetUserSettings().ServerUrl).Host;
+				var sipHost = _settingsHelper.GetSIPDomain();
+				if (string.IsNullOrEmpty(sipHost))
+					sipHost = new Uri(_settingsHelper.GetUserSettings().ServerUrl).Host;
 
-				foreach (var phonelineModel in phoneLineModels)
+				foreach (var phoneLineModel in phoneLineModels)
 				{
 					// Lines with no password are skipped and never added.
-					if (!string.IsNullOrEmpty(phonelineModel.Password))
+					if (!string.IsNullOrEmpty(phoneLineModel.Password))
 					{
 						var sipAccount = new SIPAccount
 						{
-							DisplayName = phonelineModel.Display ?? string.Empty,
-							UserName = phonelineModel.Name ?? string.Empty,
-							RegisterName = phonelineModel.Name ?? string.Empty,
-							RegisterPassword = phonelineModel.Password ?? string.Empty,
+							DisplayName = phoneLineModel.Display ?? string.Empty,
+							UserName = phoneLineModel.Name ?? string.Empty,
+							RegisterName = phoneLineModel.Name ?? string.Empty,
+							RegisterPassword = phoneLineModel.Password ?? string.Empty,
 							RegistrationRequired = true,
-							DomainServerHost = sIPHost
+							DomainServerHost = sipHost
 						};
 
 						// ContainsTelephoneLine keeps the server list from adding a duplicate, and
@@ -1501,10 +1501,10 @@ namespace GUI.ViewModel
 		{
 			// A key's place in "0123456789*#" is its DTMF event: the digits, then DtmfStar and
 			// DtmfHashMark, so "*" and "#" send their tones too.
-			var n = "0123456789*#".IndexOf(text.ToString(), StringComparison.Ordinal);
-			if (n >= 0)
+			var signal = "0123456789*#".IndexOf(text.ToString(), StringComparison.Ordinal);
+			if (signal >= 0)
 			{
-				SoftphoneEngine.StartDtmfSignal(n);
+				SoftphoneEngine.StartDtmfSignal(signal);
 			}
 		}
 
@@ -1514,18 +1514,18 @@ namespace GUI.ViewModel
 		/// <param name="text">The text.</param>
 		private void ButtonKeyPadMouseUp(object text)
 		{
-			var n = "0123456789*#".IndexOf(text.ToString(), StringComparison.Ordinal);
-			if (n >= 0)
+			var signal = "0123456789*#".IndexOf(text.ToString(), StringComparison.Ordinal);
+			if (signal >= 0)
 			{
-				SoftphoneEngine.StopDtmfSignal(n);
+				SoftphoneEngine.StopDtmfSignal(signal);
 			}
 		}
 
 		/// <summary>
 		/// Dials the audio.
 		/// </summary>
-		/// <param name="sender">The sender.</param>
-		private void DialAudio(object sender)
+		/// <param name="obj">The object.</param>
+		private void DialAudio(object obj)
 		{
 			Dial(CallType.Audio);
 		}
@@ -1533,8 +1533,8 @@ namespace GUI.ViewModel
 		/// <summary>
 		/// Dials the video.
 		/// </summary>
-		/// <param name="sender">The sender.</param>
-		private void DialVideo(object sender)
+		/// <param name="obj">The object.</param>
+		private void DialVideo(object obj)
 		{
 			Dial(CallType.AudioVideo);
 		}
@@ -1542,8 +1542,8 @@ namespace GUI.ViewModel
 		/// <summary>
 		/// Dials the ip.
 		/// </summary>
-		/// <param name="sender">The sender.</param>
-		private void DialPadIP(object sender)
+		/// <param name="obj">The object.</param>
+		private void DialPadIP(object obj)
 		{
 			Dial(CallType.Audio, true);
 		}

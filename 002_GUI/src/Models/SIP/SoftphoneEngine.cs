@@ -558,13 +558,13 @@ namespace GUI.Models.SIP
     /// </param>
     public IPhoneLine AddPhoneLine(SIPAccount account)
     {
-      NatConfiguration NatConfig = new NatConfiguration
+      NatConfiguration natConfig = new NatConfiguration
                                      {
                                        TraversalMethodType = this._settingsHelper.SIPSettings.NatTraversalMethod, 
                                        AutoDetect = this._settingsHelper.SIPSettings.AutoDetectNat, 
                                        StunServerAddress = this._settingsHelper.SIPSettings.STUNServerAddress ?? string.Empty
                                      };
-      return this.AddPhoneLine(account, this._settingsHelper.SIPSettings.TransportType, NatConfig, this._settingsHelper.SIPSettings.SRTPMode);
+      return this.AddPhoneLine(account, this._settingsHelper.SIPSettings.TransportType, natConfig, this._settingsHelper.SIPSettings.SRTPMode);
     }
 
     public IPhoneLine AddPhoneLine(SIPAccount account, TransportType transportType, NatConfiguration natConfig, SRTPMode srtpMode)
@@ -1255,13 +1255,13 @@ namespace GUI.Models.SIP
       {
         // Works on a snapshot because RemovePhoneLine and AddPhoneLine change PhoneLines inside
         // the loop.
-        var removePhoneLines = this.PhoneLines.ToList();
+        var oldPhoneLines = this.PhoneLines.ToList();
         SIPAccount selectedSipAccount = null;
         if (this.SelectedLine != null)
         {
           selectedSipAccount = this.SelectedLine.SIPAccount;
         }
-        foreach (var phoneLine in removePhoneLines)
+        foreach (var phoneLine in oldPhoneLines)
         {
           var sipAcc = phoneLine.SIPAccount;
           // The registration state is read before removal; afterwards the old line is unregistered

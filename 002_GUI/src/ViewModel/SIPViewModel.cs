@@ -71,8 +71,7 @@ namespace GUI.ViewModel
 			// While the phone-line configuration is busy, the progress bar shows and network
 			// settings are disabled. When it is done, both go back.
 			this.IsVisibleProgressBar = isBusy;
-			var settingsViewModel = this.SettingsViewModel;
-			settingsViewModel.IsNetworkSettingsEnabled = !isBusy;
+			this.SettingsViewModel.IsNetworkSettingsEnabled = !isBusy;
 		}
 
 		/// <summary>
@@ -941,7 +940,7 @@ namespace GUI.ViewModel
 		/// <returns></returns>
 		private SIPAccount GetSIPAccount(AccountWindow accountWindow)
 		{
-			var sipAccount = new SIPAccount
+			return new SIPAccount
 			{
 				DisplayName = accountWindow.DisplayName ?? string.Empty,
 				UserName = accountWindow.UserName ?? string.Empty,
@@ -951,8 +950,6 @@ namespace GUI.ViewModel
 				DomainServerHost = accountWindow.Domain,
 				DomainServerPort = accountWindow.Port ?? 5060
 			};
-
-			return sipAccount;
 		}
 
 		/// <summary>
@@ -1474,9 +1471,7 @@ namespace GUI.ViewModel
 		/// <returns></returns>
 		private bool ContainsTelephoneLine(SIPAccount sipAccount)
 		{
-			var contains = SoftphoneEngine.PhoneLines.Any(phoneLine => SoftphoneEngine.SIPEquals(phoneLine.SIPAccount, sipAccount));
-
-			return contains;
+			return SoftphoneEngine.PhoneLines.Any(phoneLine => SoftphoneEngine.SIPEquals(phoneLine.SIPAccount, sipAccount));
 		}
 
 		/// <summary>

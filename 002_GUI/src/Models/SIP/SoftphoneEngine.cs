@@ -670,7 +670,6 @@ namespace GUI.Models.SIP
       {
         return;
       }
-      RegState state = e.State;
       OnPropertyChanged("SelectedLine.RegisteredInfo");
       this.OnPropertyChanged("IsNotRegistered");
       this.OnPropertyChanged("IsRegistered");

@@ -1222,13 +1222,13 @@ namespace GUI.Models.SIP
         localIPString = this.LocalIP.ToString();
       }
 
-      this._softPhone.BeginNatDiscovery(localIPString, "stun.ozekiphone.com", this.Callback);
+      this._softPhone.BeginNatDiscovery(localIPString, "stun.ozekiphone.com", this.NatDiscoveryCallback);
     }
 
     /// <summary>
     /// Runs when discovery completes and relays the result through NatDiscoveryFinished.
     /// </summary>
-    private void Callback(NatInfo info)
+    private void NatDiscoveryCallback(NatInfo info)
     {
       this.OnNatDiscoveryFinished(info);
     }

@@ -65,14 +65,13 @@ namespace GUI.ViewModel
 		/// On phone line config changed
 		/// </summary>
 		/// <param name="sender"></param>
-		/// <param name="b"></param>
-		private void OnPhoneLineConfigChanged(object sender, bool b)
+		/// <param name="isBusy"></param>
+		private void OnPhoneLineConfigChanged(object sender, bool isBusy)
 		{
 			// While the phone-line configuration is busy, the progress bar shows and network
 			// settings are disabled. When it is done, both go back.
-			this.IsVisibleProgressBar = b;
-			var settingsViewModel = this.SettingsViewModel;
-			settingsViewModel.IsNetworkSettingsEnabled = !b;
+			this.IsVisibleProgressBar = isBusy;
+			this.SettingsViewModel.IsNetworkSettingsEnabled = !isBusy;
 		}
 
 		/// <summary>
@@ -406,10 +405,10 @@ namespace GUI.ViewModel
 			{
 				if (!string.IsNullOrEmpty(value))
 				{
-					int n;
+					int interval;
 					// A value that fails validation leaves both the text and the applied interval
-					// as they were. n is the parsed number of the accepted text.
-					if (!PhoneNumberValidator.ValidateKeepAliveInterval(value, out n))
+					// as they were. interval is the parsed number of the accepted text.
+					if (!PhoneNumberValidator.ValidateKeepAliveInterval(value, out interval))
 					{
 						return;
 					}
@@ -419,10 +418,10 @@ namespace GUI.ViewModel
 
 					if (SoftphoneEngine?.SelectedLine != null)
 					{
-						SoftphoneEngine.SelectedLine.Config.KeepAliveInterval = n;
+						SoftphoneEngine.SelectedLine.Config.KeepAliveInterval = interval;
 					}
 
-					_settingsHelper.SIPSettings.KeepAliveInterval = n;
+					_settingsHelper.SIPSettings.KeepAliveInterval = interval;
 				}
 				else
 				{
@@ -575,7 +574,7 @@ namespace GUI.ViewModel
 			}
 			catch (Exception ex)
 			{
-				ShowExeption(ex);
+				ShowException(ex);
 			}
 		}
 
@@ -671,16 +670,16 @@ namespace GUI.ViewModel
 		/// Softphones the engine on phone call state changed.
 		/// </summary>
 		/// <param name="sender">The sender.</param>
-		/// <param name="gEventArgs">The g event arguments.</param>
-		private void SoftphoneEngineOnPhoneCallStateChanged(object sender, GEventArgs<IPhoneCall> gEventArgs)
+		/// <param name="e">The event arguments.</param>
+		private void SoftphoneEngineOnPhoneCallStateChanged(object sender, GEventArgs<IPhoneCall> e)
 		{
-			if (gEventArgs != null && gEventArgs.Item != null)
+			if (e != null && e.Item != null)
 			{
 				// Any state other than Ringing, including a call that has just been answered or has
 				// ended, closes that call's pop-up.
-				if (gEventArgs.Item.CallState != CallState.Ringing)
+				if (e.Item.CallState != CallState.Ringing)
 				{
-					Application.Current.Dispatcher.BeginInvoke(new Action(() => RemoveCallNotify(gEventArgs.Item)));
+					Application.Current.Dispatcher.BeginInvoke(new Action(() => RemoveCallNotify(e.Item)));
 				}
 
 				// The calls list shows each call's state, so its rows are drawn again.
@@ -765,7 +764,7 @@ namespace GUI.ViewModel
 					}
 					catch (Exception ex)
 					{
-						ShowExeption(ex);
+						ShowException(ex);
 					}
 				});
 			}
@@ -816,8 +815,8 @@ namespace GUI.ViewModel
 		/// <summary>
 		/// Registers the phone line.
 		/// </summary>
-		/// <param name="sender">The sender.</param>
-		private void RegisterPhoneLine(object sender)
+		/// <param name="obj">The object.</param>
+		private void RegisterPhoneLine(object obj)
 		{
 			try
 			{
@@ -848,7 +847,7 @@ namespace GUI.ViewModel
 			}
 			catch (Exception ex)
 			{
-				ShowExeption(ex);
+				ShowException(ex);
 			}
 			finally
 			{
@@ -859,8 +858,8 @@ namespace GUI.ViewModel
 		/// <summary>
 		/// Unregister phone line.
 		/// </summary>
-		/// <param name="sender">The sender.</param>
-		private async void UnregisterPhoneLine(object sender)
+		/// <param name="obj">The object.</param>
+		private async void UnregisterPhoneLine(object obj)
 		{
 			try
 			{
@@ -874,7 +873,7 @@ namespace GUI.ViewModel
 			}
 			catch (Exception ex)
 			{
-				ShowExeption(ex);
+				ShowException(ex);
 			}
 			finally
 			{
@@ -919,10 +918,10 @@ namespace GUI.ViewModel
 		}
 
 		/// <summary>
-		/// Shows the exeption.
+		/// Shows the exception.
 		/// </summary>
 		/// <param name="ex">The ex.</param>
-		public void ShowExeption(Exception ex)
+		public void ShowException(Exception ex)
 		{
 			Log.Error(ex);
 
@@ -937,22 +936,20 @@ namespace GUI.ViewModel
 		/// <summary>
 		/// Gets the SIP account.
 		/// </summary>
-		/// <param name="model">The model.</param>
+		/// <param name="accountWindow">The account window.</param>
 		/// <returns></returns>
-		private SIPAccount GetSIPAccount(AccountWindow model)
+		private SIPAccount GetSIPAccount(AccountWindow accountWindow)
 		{
-			var sipAccount = new SIPAccount
+			return new SIPAccount
 			{
-				DisplayName = model.DisplayName ?? string.Empty,
-				UserName = model.UserName ?? string.Empty,
-				RegisterName = model.UserName ?? string.Empty,
-				RegisterPassword = model.Password ?? string.Empty,
-				RegistrationRequired = model.RegistrationRequired,
-				DomainServerHost = model.Domain,
-				DomainServerPort = model.Port ?? 5060
+				DisplayName = accountWindow.DisplayName ?? string.Empty,
+				UserName = accountWindow.UserName ?? string.Empty,
+				RegisterName = accountWindow.UserName ?? string.Empty,
+				RegisterPassword = accountWindow.Password ?? string.Empty,
+				RegistrationRequired = accountWindow.RegistrationRequired,
+				DomainServerHost = accountWindow.Domain,
+				DomainServerPort = accountWindow.Port ?? 5060
 			};
-
-			return sipAccount;
 		}
 
 		/// <summary>
@@ -999,7 +996,7 @@ namespace GUI.ViewModel
 			}
 			catch (Exception ex)
 			{
-				ShowExeption(ex);
+				ShowException(ex);
 			}
 		}
 
@@ -1016,7 +1013,7 @@ namespace GUI.ViewModel
 			}
 			catch (Exception ex)
 			{
-				ShowExeption(ex);
+				ShowException(ex);
 			}
 		}
 
@@ -1034,7 +1031,7 @@ namespace GUI.ViewModel
 			}
 			catch (Exception ex)
 			{
-				ShowExeption(ex);
+				ShowException(ex);
 			}
 		}
 
@@ -1052,7 +1049,7 @@ namespace GUI.ViewModel
 			}
 			catch (Exception ex)
 			{
-				ShowExeption(ex);
+				ShowException(ex);
 			}
 		}
 
@@ -1070,7 +1067,7 @@ namespace GUI.ViewModel
 			}
 			catch (Exception ex)
 			{
-				ShowExeption(ex);
+				ShowException(ex);
 			}
 		}
 
@@ -1097,11 +1094,11 @@ namespace GUI.ViewModel
 				Log.Trace("Loading same domain phone calls");
 				// Only calls whose line has the same domain host as the selected call are offered
 				// as transfer targets.
-				var samePhoneCall = SoftphoneEngine.PhoneCalls.Where(pc => pc.PhoneLine.SIPAccount.DomainServerHost.Equals(SoftphoneEngine.SelectedCall.PhoneLine.SIPAccount.DomainServerHost));
-				Log.Trace($"Loaded same domain phone calls '{samePhoneCall.ToArgument()}'");
+				var sameDomainCalls = SoftphoneEngine.PhoneCalls.Where(pc => pc.PhoneLine.SIPAccount.DomainServerHost.Equals(SoftphoneEngine.SelectedCall.PhoneLine.SIPAccount.DomainServerHost));
+				Log.Trace($"Loaded same domain phone calls '{sameDomainCalls.ToArgument()}'");
 
 				Log.Trace("Creating TransferWindow");
-				var transferWindow = new TransferWindow(samePhoneCall, SoftphoneEngine.SelectedCall);
+				var transferWindow = new TransferWindow(sameDomainCalls, SoftphoneEngine.SelectedCall);
 				Log.Trace("Created TransferWindow");
 
 				Log.Trace("Showing TransferWindow");
@@ -1130,7 +1127,7 @@ namespace GUI.ViewModel
 			}
 			catch (Exception ex)
 			{
-				ShowExeption(ex);
+				ShowException(ex);
 			}
 		}
 
@@ -1178,7 +1175,7 @@ namespace GUI.ViewModel
 			}
 			catch (Exception ex)
 			{
-				ShowExeption(ex);
+				ShowException(ex);
 			}
 		}
 
@@ -1392,23 +1389,23 @@ namespace GUI.ViewModel
 					return;
 				}
 
-				var sIPHost = _settingsHelper.GetSIPDomain();
-				if (string.IsNullOrEmpty(sIPHost))
-					sIPHost = new Uri(_settingsHelper.GetUserSettings().ServerUrl).Host;
+				var sipHost = _settingsHelper.GetSIPDomain();
+				if (string.IsNullOrEmpty(sipHost))
+					sipHost = new Uri(_settingsHelper.GetUserSettings().ServerUrl).Host;
 
-				foreach (var phonelineModel in phoneLineModels)
+				foreach (var phoneLineModel in phoneLineModels)
 				{
 					// Lines with no password are skipped and never added.
-					if (!string.IsNullOrEmpty(phonelineModel.Password))
+					if (!string.IsNullOrEmpty(phoneLineModel.Password))
 					{
 						var sipAccount = new SIPAccount
 						{
-							DisplayName = phonelineModel.Display ?? string.Empty,
-							UserName = phonelineModel.Name ?? string.Empty,
-							RegisterName = phonelineModel.Name ?? string.Empty,
-							RegisterPassword = phonelineModel.Password ?? string.Empty,
+							DisplayName = phoneLineModel.Display ?? string.Empty,
+							UserName = phoneLineModel.Name ?? string.Empty,
+							RegisterName = phoneLineModel.Name ?? string.Empty,
+							RegisterPassword = phoneLineModel.Password ?? string.Empty,
 							RegistrationRequired = true,
-							DomainServerHost = sIPHost
+							DomainServerHost = sipHost
 						};
 
 						// ContainsTelephoneLine keeps the server list from adding a duplicate, and
@@ -1452,7 +1449,7 @@ namespace GUI.ViewModel
 			}
 			catch (Exception ex)
 			{
-				ShowExeption(ex);
+				ShowException(ex);
 			}
 			finally
 			{
@@ -1474,9 +1471,7 @@ namespace GUI.ViewModel
 		/// <returns></returns>
 		private bool ContainsTelephoneLine(SIPAccount sipAccount)
 		{
-			var contains = SoftphoneEngine.PhoneLines.Any(phoneLine => SoftphoneEngine.SIPEquals(phoneLine.SIPAccount, sipAccount));
-
-			return contains;
+			return SoftphoneEngine.PhoneLines.Any(phoneLine => SoftphoneEngine.SIPEquals(phoneLine.SIPAccount, sipAccount));
 		}
 
 		/// <summary>
@@ -1501,10 +1496,10 @@ namespace GUI.ViewModel
 		{
 			// A key's place in "0123456789*#" is its DTMF event: the digits, then DtmfStar and
 			// DtmfHashMark, so "*" and "#" send their tones too.
-			var n = "0123456789*#".IndexOf(text.ToString(), StringComparison.Ordinal);
-			if (n >= 0)
+			var signal = "0123456789*#".IndexOf(text.ToString(), StringComparison.Ordinal);
+			if (signal >= 0)
 			{
-				SoftphoneEngine.StartDtmfSignal(n);
+				SoftphoneEngine.StartDtmfSignal(signal);
 			}
 		}
 
@@ -1514,18 +1509,18 @@ namespace GUI.ViewModel
 		/// <param name="text">The text.</param>
 		private void ButtonKeyPadMouseUp(object text)
 		{
-			var n = "0123456789*#".IndexOf(text.ToString(), StringComparison.Ordinal);
-			if (n >= 0)
+			var signal = "0123456789*#".IndexOf(text.ToString(), StringComparison.Ordinal);
+			if (signal >= 0)
 			{
-				SoftphoneEngine.StopDtmfSignal(n);
+				SoftphoneEngine.StopDtmfSignal(signal);
 			}
 		}
 
 		/// <summary>
 		/// Dials the audio.
 		/// </summary>
-		/// <param name="sender">The sender.</param>
-		private void DialAudio(object sender)
+		/// <param name="obj">The object.</param>
+		private void DialAudio(object obj)
 		{
 			Dial(CallType.Audio);
 		}
@@ -1533,8 +1528,8 @@ namespace GUI.ViewModel
 		/// <summary>
 		/// Dials the video.
 		/// </summary>
-		/// <param name="sender">The sender.</param>
-		private void DialVideo(object sender)
+		/// <param name="obj">The object.</param>
+		private void DialVideo(object obj)
 		{
 			Dial(CallType.AudioVideo);
 		}
@@ -1542,8 +1537,8 @@ namespace GUI.ViewModel
 		/// <summary>
 		/// Dials the ip.
 		/// </summary>
-		/// <param name="sender">The sender.</param>
-		private void DialPadIP(object sender)
+		/// <param name="obj">The object.</param>
+		private void DialPadIP(object obj)
 		{
 			Dial(CallType.Audio, true);
 		}
@@ -1585,7 +1580,7 @@ namespace GUI.ViewModel
 			}
 			catch (Exception ex)
 			{
-				ShowExeption(ex);
+				ShowException(ex);
 			}
 
 			// The number is cleared even when dialing throws.

@@ -346,7 +346,7 @@ namespace GUI.Models.SIP
 
       // create soft phone
       Logger.Trace("Creating ISoftPhone");
-      this._softPhone = this.CraeteSoftPhone(useFixIP);
+      this._softPhone = this.CreateSoftPhone(useFixIP);
       this._softPhone.IncomingCall += this.SoftPhone_IncomingCall;
       Logger.Trace("Created ISoftPhone");
 
@@ -401,7 +401,7 @@ namespace GUI.Models.SIP
       Logger.Trace("Initialized settings codecs");
     }
 
-    private ISoftPhone CraeteSoftPhone(bool useFixIP)
+    private ISoftPhone CreateSoftPhone(bool useFixIP)
     {
       ISoftPhone ret;
       // A fixed local IP is used only when requested and LocalIP is set; otherwise the factory
@@ -558,13 +558,13 @@ namespace GUI.Models.SIP
     /// </param>
     public IPhoneLine AddPhoneLine(SIPAccount account)
     {
-      NatConfiguration NatConfig = new NatConfiguration
+      NatConfiguration natConfig = new NatConfiguration
                                      {
                                        TraversalMethodType = this._settingsHelper.SIPSettings.NatTraversalMethod, 
                                        AutoDetect = this._settingsHelper.SIPSettings.AutoDetectNat, 
                                        StunServerAddress = this._settingsHelper.SIPSettings.STUNServerAddress ?? string.Empty
                                      };
-      return this.AddPhoneLine(account, this._settingsHelper.SIPSettings.TransportType, NatConfig, this._settingsHelper.SIPSettings.SRTPMode);
+      return this.AddPhoneLine(account, this._settingsHelper.SIPSettings.TransportType, natConfig, this._settingsHelper.SIPSettings.SRTPMode);
     }
 
     public IPhoneLine AddPhoneLine(SIPAccount account, TransportType transportType, NatConfiguration natConfig, SRTPMode srtpMode)
@@ -670,7 +670,6 @@ namespace GUI.Models.SIP
       {
         return;
       }
-      RegState state = e.State;
       OnPropertyChanged("SelectedLine.RegisteredInfo");
       this.OnPropertyChanged("IsNotRegistered");
       this.OnPropertyChanged("IsRegistered");
@@ -1223,13 +1222,13 @@ namespace GUI.Models.SIP
         localIPString = this.LocalIP.ToString();
       }
 
-      this._softPhone.BeginNatDiscovery(localIPString, "stun.ozekiphone.com", this.Callback);
+      this._softPhone.BeginNatDiscovery(localIPString, "stun.ozekiphone.com", this.NatDiscoveryCallback);
     }
 
     /// <summary>
     /// Runs when discovery completes and relays the result through NatDiscoveryFinished.
     /// </summary>
-    private void Callback(NatInfo info)
+    private void NatDiscoveryCallback(NatInfo info)
     {
       this.OnNatDiscoveryFinished(info);
     }
@@ -1255,13 +1254,13 @@ namespace GUI.Models.SIP
       {
         // Works on a snapshot because RemovePhoneLine and AddPhoneLine change PhoneLines inside
         // the loop.
-        var removePhoneLines = this.PhoneLines.ToList();
+        var oldPhoneLines = this.PhoneLines.ToList();
         SIPAccount selectedSipAccount = null;
         if (this.SelectedLine != null)
         {
           selectedSipAccount = this.SelectedLine.SIPAccount;
         }
-        foreach (var phoneLine in removePhoneLines)
+        foreach (var phoneLine in oldPhoneLines)
         {
           var sipAcc = phoneLine.SIPAccount;
           // The registration state is read before removal; afterwards the old line is unregistered

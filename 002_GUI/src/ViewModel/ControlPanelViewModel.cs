@@ -764,7 +764,7 @@ namespace GUI.ViewModel
                 Name = "New Group",
                 IsVisible = true,
                 Type = ControlPanelElement.PhoneLineGroup,
-                Height = "130"
+                Height = LayoutSettingsModel.DefaultHeight
             };
 
             var vm = new GroupDetailsWindowViewModel(layout) {ApplyContent = "Create"};

@@ -1279,9 +1279,7 @@ namespace GUI.ViewModel
                 Ctype = ctype
             };
 
-            int response = await _callHelper.CallsMakeAsync(model);
-
-            return response;
+            return await _callHelper.CallsMakeAsync(model);
         }
         #endregion
         #endregion

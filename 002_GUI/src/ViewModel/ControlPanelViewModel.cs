@@ -989,10 +989,10 @@ namespace GUI.ViewModel
             _dropInfo = dropInfo;
             Appearance();
 
-            var dragFileList = dropInfo.Data;
+            var draggedData = dropInfo.Data;
             var targetItem = dropInfo.TargetItem;
-            var isListViexItem = (dropInfo.VisualTarget as ListBox)?.ItemsSource.GetType().GetGenericArguments()[0] == typeof(CallFilterModel);
-            if (dragFileList == null || dragFileList == targetItem ||
+            var isCallFilterList = (dropInfo.VisualTarget as ListBox)?.ItemsSource.GetType().GetGenericArguments()[0] == typeof(CallFilterModel);
+            if (draggedData == null || draggedData == targetItem ||
                 ((BaseContainerViewModelSource != null && BaseContainerViewModelTarget == null) || 
                 (BaseContainerViewModelTarget != null && BaseContainerViewModelSource == null)
                 || (BaseContainerViewModelSource != null && BaseContainerViewModelTarget != null && BaseContainerViewModelTarget.IsPin)))
@@ -1006,7 +1006,7 @@ namespace GUI.ViewModel
                 dropInfo.Effects = DragDropEffects.Move;
             }
 
-            if (PhoneLineModelSource != null && !PhoneLineModelSource.IsCanBeTarget && PhoneLinesGroupContainerViewModelTarget == null && !isListViexItem)
+            if (PhoneLineModelSource != null && !PhoneLineModelSource.IsCanBeTarget && PhoneLinesGroupContainerViewModelTarget == null && !isCallFilterList)
             {
                 dropInfo.DropTargetAdorner = null;
                 dropInfo.Effects = DragDropEffects.None;

@@ -1348,11 +1348,11 @@ namespace GUI.ViewModel
 
             if (!Uri.TryCreate(url, UriKind.Absolute, out var result)) return;
 
-            var request = new HttpClient();
+            var client = new HttpClient();
 
             try
             {
-                var response = await request.GetAsync(result.ToString());
+                var response = await client.GetAsync(result.ToString());
                 response.EnsureSuccessStatusCode();
 
                 var data = JObject.Parse(await response.Content.ReadAsStringAsync());
@@ -1381,11 +1381,11 @@ namespace GUI.ViewModel
 
             if (!Uri.TryCreate(url, UriKind.Absolute, out var result)) return;
 
-            var request = new HttpClient();
+            var client = new HttpClient();
 
             try
             {
-                var response = await request.GetAsync(result.ToString());
+                var response = await client.GetAsync(result.ToString());
                 response.EnsureSuccessStatusCode();
 
                 var data = JObject.Parse(await response.Content.ReadAsStringAsync());
@@ -1414,11 +1414,11 @@ namespace GUI.ViewModel
 
             if (!Uri.TryCreate(url, UriKind.Absolute, out var result)) return;
 
-            var request = new HttpClient();
+            var client = new HttpClient();
 
             try
             {
-                var response = await request.GetAsync(result.ToString());
+                var response = await client.GetAsync(result.ToString());
                 response.EnsureSuccessStatusCode();
 
                 var data = JObject.Parse(await response.Content.ReadAsStringAsync());
@@ -1447,11 +1447,11 @@ namespace GUI.ViewModel
 
             if (!Uri.TryCreate(url, UriKind.Absolute, out var result)) return;
 
-            var request = new HttpClient();
+            var client = new HttpClient();
 
             try
             {
-                var response = await request.GetAsync(result.ToString());
+                var response = await client.GetAsync(result.ToString());
                 response.EnsureSuccessStatusCode();
 
                 var data = JObject.Parse(await response.Content.ReadAsStringAsync());

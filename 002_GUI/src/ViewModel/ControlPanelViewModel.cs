@@ -406,7 +406,7 @@ namespace GUI.ViewModel
             }
         }
 
-        public ObservableCollection<PageGroupModel> PagegroupList
+        public ObservableCollection<PageGroupModel> PageGroupList
         {
             get
             {
@@ -1559,7 +1559,7 @@ namespace GUI.ViewModel
                 IVRList = new ObservableCollection<IVRModel>(features.IvrList);
                 MailboxList = new ObservableCollection<MailboxModel>(features.MailboxList);
                 NumberList = new ObservableCollection<NumberModel>(features.NumberList);
-                PagegroupList = new ObservableCollection<PageGroupModel>(features.PageGroupList);
+                PageGroupList = new ObservableCollection<PageGroupModel>(features.PageGroupList);
                 PatternMenuList = new ObservableCollection<PatternMenuModel>(features.PatternMenuList);
                 QueueList = new ObservableCollection<QueueModel>(features.QueueList);
                 UnlimitedAccessList =

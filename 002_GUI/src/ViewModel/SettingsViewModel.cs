@@ -690,7 +690,7 @@ namespace GUI.ViewModel
 			IsCDRAvailable = CurrentUser.IsCDRAvailable;
 			InitPredefinedNumbers();
 			InitPredefinedPrefixes();
-			NoficationSettingsRead();
+			NotificationSettingsRead();
 			GeneralSettingsRead();
 			// Fields are set directly here so that reading settings does not run setters that
 			// write back or notify helpers. The matching notifications are raised below.
@@ -939,7 +939,7 @@ namespace GUI.ViewModel
 			IoC.Instance.Resolve<INotificationHelper>().NotifyChange(value, notificationType);
 		}
 
-		private void NoficationSettingsRead()
+		private void NotificationSettingsRead()
 		{
 			NotificationSettingsModel settings = _settingsHelper.Settings.NotificationSettings;
 			_isShowNotifications = settings.IsShowNotifications;

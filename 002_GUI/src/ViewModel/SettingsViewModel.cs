@@ -701,7 +701,7 @@ namespace GUI.ViewModel
 			// history.
 			CostRound = _settingsHelper.Settings.CallHistorySettings.CostRound.ToString();
 			SpeakerVolume = _settingsHelper.Settings.MediaSettings.SpeakerVolume;
-			updateSelectedAudioDevices();
+			UpdateSelectedDevices();
 			RaisePropertyChanged("IsMoveListenedVoicemails");
 			RaisePropertyChanged("VideoEncoderQuality");
 			RaisePropertyChanged("CostRound");
@@ -715,7 +715,7 @@ namespace GUI.ViewModel
 			IsInit = false;
 		}
 
-		public void updateSelectedAudioDevices()
+		public void UpdateSelectedDevices()
 		{
 			// speaker
 			SpeakerName = _settingsHelper.Settings.MediaSettings.SelectedSpeakerName;

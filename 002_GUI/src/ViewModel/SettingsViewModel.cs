@@ -722,7 +722,7 @@ namespace GUI.ViewModel
 			// One flag is reused for all three device kinds and reset before each loop. When no
 			// saved name matches, the first listed device is chosen. With an empty list the
 			// selection is left unchanged.
-			bool speakerChanged = false;
+			bool deviceSelected = false;
 			foreach (AudioDeviceInfo speaker in MediaHandlers.Speakers)
             {
 				if (speaker.ProductName == SpeakerName)
@@ -730,46 +730,46 @@ namespace GUI.ViewModel
 					// Assigning through the property switches the live device and writes its name
 					// back to settings, not just the selection.
 					Speaker = speaker;
-					speakerChanged = true;
+					deviceSelected = true;
 					break;
 				}
 			}
-			if(!speakerChanged && MediaHandlers.Speakers.Count > 0)
+			if(!deviceSelected && MediaHandlers.Speakers.Count > 0)
 			{
 				Speaker = MediaHandlers.Speakers[0];
 			}
 
 
 			// microphone
-			speakerChanged = false;
+			deviceSelected = false;
 			MicrophoneName = _settingsHelper.Settings.MediaSettings.SelectedMicrophoneName;
 			foreach (AudioDeviceInfo microphone in MediaHandlers.Microphones)
 			{
 				if (microphone.ProductName == MicrophoneName)
 				{
 					Microphone = microphone;
-					speakerChanged = true;
+					deviceSelected = true;
 					break;
 				}
 			}
-			if (!speakerChanged && MediaHandlers.Microphones.Count > 0)
+			if (!deviceSelected && MediaHandlers.Microphones.Count > 0)
 			{
 				Microphone = MediaHandlers.Microphones[0];
 			}
 
 			// camera
 			CameraName = _settingsHelper.Settings.MediaSettings.SelectedCameraName;
-			speakerChanged = false;
+			deviceSelected = false;
 			foreach (VideoDeviceInfo camera in MediaHandlers.Cameras)
 			{
 				if (camera.Name == CameraName)
 				{
 					Camera = camera;
-					speakerChanged = true;
+					deviceSelected = true;
 					break;
 				}
 			}
-			if (!speakerChanged && MediaHandlers.Cameras.Count > 0)
+			if (!deviceSelected && MediaHandlers.Cameras.Count > 0)
 			{
 				Camera = MediaHandlers.Cameras[0];
 			}

@@ -18,7 +18,6 @@ namespace GUI.Models
         public PredefinedValueViewModel(PredefinedValueModel predefinedValue)
         {
             EndEditCommand = new RelayCommand(EndEdit);
-            PredefinedValue = new PredefinedValueModel();
             PredefinedValue = predefinedValue;
         }
 

@@ -406,7 +406,7 @@ namespace GUI.ViewModel
             }
         }
 
-        public ObservableCollection<PageGroupModel> PagegroupList
+        public ObservableCollection<PageGroupModel> PageGroupList
         {
             get
             {
@@ -764,7 +764,7 @@ namespace GUI.ViewModel
                 Name = "New Group",
                 IsVisible = true,
                 Type = ControlPanelElement.PhoneLineGroup,
-                Height = "130"
+                Height = LayoutSettingsModel.DefaultHeight
             };
 
             var vm = new GroupDetailsWindowViewModel(layout) {ApplyContent = "Create"};
@@ -989,10 +989,10 @@ namespace GUI.ViewModel
             _dropInfo = dropInfo;
             Appearance();
 
-            var dragFileList = dropInfo.Data;
+            var draggedData = dropInfo.Data;
             var targetItem = dropInfo.TargetItem;
-            var isListViexItem = (dropInfo.VisualTarget as ListBox)?.ItemsSource.GetType().GetGenericArguments()[0] == typeof(CallFilterModel);
-            if (dragFileList == null || dragFileList == targetItem ||
+            var isCallFilterList = (dropInfo.VisualTarget as ListBox)?.ItemsSource.GetType().GetGenericArguments()[0] == typeof(CallFilterModel);
+            if (draggedData == null || draggedData == targetItem ||
                 ((BaseContainerViewModelSource != null && BaseContainerViewModelTarget == null) || 
                 (BaseContainerViewModelTarget != null && BaseContainerViewModelSource == null)
                 || (BaseContainerViewModelSource != null && BaseContainerViewModelTarget != null && BaseContainerViewModelTarget.IsPin)))
@@ -1006,7 +1006,7 @@ namespace GUI.ViewModel
                 dropInfo.Effects = DragDropEffects.Move;
             }
 
-            if (PhoneLineModelSource != null && !PhoneLineModelSource.IsCanBeTarget && PhoneLinesGroupContainerViewModelTarget == null && !isListViexItem)
+            if (PhoneLineModelSource != null && !PhoneLineModelSource.IsCanBeTarget && PhoneLinesGroupContainerViewModelTarget == null && !isCallFilterList)
             {
                 dropInfo.DropTargetAdorner = null;
                 dropInfo.Effects = DragDropEffects.None;
@@ -1279,9 +1279,7 @@ namespace GUI.ViewModel
                 Ctype = ctype
             };
 
-            int response = await _callHelper.CallsMakeAsync(model);
-
-            return response;
+            return await _callHelper.CallsMakeAsync(model);
         }
         #endregion
         #endregion
@@ -1350,11 +1348,11 @@ namespace GUI.ViewModel
 
             if (!Uri.TryCreate(url, UriKind.Absolute, out var result)) return;
 
-            var request = new HttpClient();
+            var client = new HttpClient();
 
             try
             {
-                var response = await request.GetAsync(result.ToString());
+                var response = await client.GetAsync(result.ToString());
                 response.EnsureSuccessStatusCode();
 
                 var data = JObject.Parse(await response.Content.ReadAsStringAsync());
@@ -1383,11 +1381,11 @@ namespace GUI.ViewModel
 
             if (!Uri.TryCreate(url, UriKind.Absolute, out var result)) return;
 
-            var request = new HttpClient();
+            var client = new HttpClient();
 
             try
             {
-                var response = await request.GetAsync(result.ToString());
+                var response = await client.GetAsync(result.ToString());
                 response.EnsureSuccessStatusCode();
 
                 var data = JObject.Parse(await response.Content.ReadAsStringAsync());
@@ -1416,11 +1414,11 @@ namespace GUI.ViewModel
 
             if (!Uri.TryCreate(url, UriKind.Absolute, out var result)) return;
 
-            var request = new HttpClient();
+            var client = new HttpClient();
 
             try
             {
-                var response = await request.GetAsync(result.ToString());
+                var response = await client.GetAsync(result.ToString());
                 response.EnsureSuccessStatusCode();
 
                 var data = JObject.Parse(await response.Content.ReadAsStringAsync());
@@ -1449,11 +1447,11 @@ namespace GUI.ViewModel
 
             if (!Uri.TryCreate(url, UriKind.Absolute, out var result)) return;
 
-            var request = new HttpClient();
+            var client = new HttpClient();
 
             try
             {
-                var response = await request.GetAsync(result.ToString());
+                var response = await client.GetAsync(result.ToString());
                 response.EnsureSuccessStatusCode();
 
                 var data = JObject.Parse(await response.Content.ReadAsStringAsync());
@@ -1561,7 +1559,7 @@ namespace GUI.ViewModel
                 IVRList = new ObservableCollection<IVRModel>(features.IvrList);
                 MailboxList = new ObservableCollection<MailboxModel>(features.MailboxList);
                 NumberList = new ObservableCollection<NumberModel>(features.NumberList);
-                PagegroupList = new ObservableCollection<PageGroupModel>(features.PageGroupList);
+                PageGroupList = new ObservableCollection<PageGroupModel>(features.PageGroupList);
                 PatternMenuList = new ObservableCollection<PatternMenuModel>(features.PatternMenuList);
                 QueueList = new ObservableCollection<QueueModel>(features.QueueList);
                 UnlimitedAccessList =

@@ -690,7 +690,7 @@ namespace GUI.ViewModel
 			IsCDRAvailable = CurrentUser.IsCDRAvailable;
 			InitPredefinedNumbers();
 			InitPredefinedPrefixes();
-			NoficationSettingsRead();
+			NotificationSettingsRead();
 			GeneralSettingsRead();
 			// Fields are set directly here so that reading settings does not run setters that
 			// write back or notify helpers. The matching notifications are raised below.
@@ -701,7 +701,7 @@ namespace GUI.ViewModel
 			// history.
 			CostRound = _settingsHelper.Settings.CallHistorySettings.CostRound.ToString();
 			SpeakerVolume = _settingsHelper.Settings.MediaSettings.SpeakerVolume;
-			updateSelectedAudioDevices();
+			UpdateSelectedDevices();
 			RaisePropertyChanged("IsMoveListenedVoicemails");
 			RaisePropertyChanged("VideoEncoderQuality");
 			RaisePropertyChanged("CostRound");
@@ -715,14 +715,14 @@ namespace GUI.ViewModel
 			IsInit = false;
 		}
 
-		public void updateSelectedAudioDevices()
+		public void UpdateSelectedDevices()
 		{
 			// speaker
 			SpeakerName = _settingsHelper.Settings.MediaSettings.SelectedSpeakerName;
 			// One flag is reused for all three device kinds and reset before each loop. When no
 			// saved name matches, the first listed device is chosen. With an empty list the
 			// selection is left unchanged.
-			bool speakerChanged = false;
+			bool deviceSelected = false;
 			foreach (AudioDeviceInfo speaker in MediaHandlers.Speakers)
             {
 				if (speaker.ProductName == SpeakerName)
@@ -730,46 +730,46 @@ namespace GUI.ViewModel
 					// Assigning through the property switches the live device and writes its name
 					// back to settings, not just the selection.
 					Speaker = speaker;
-					speakerChanged = true;
+					deviceSelected = true;
 					break;
 				}
 			}
-			if(!speakerChanged && MediaHandlers.Speakers.Count > 0)
+			if(!deviceSelected && MediaHandlers.Speakers.Count > 0)
 			{
 				Speaker = MediaHandlers.Speakers[0];
 			}
 
 
 			// microphone
-			speakerChanged = false;
+			deviceSelected = false;
 			MicrophoneName = _settingsHelper.Settings.MediaSettings.SelectedMicrophoneName;
 			foreach (AudioDeviceInfo microphone in MediaHandlers.Microphones)
 			{
 				if (microphone.ProductName == MicrophoneName)
 				{
 					Microphone = microphone;
-					speakerChanged = true;
+					deviceSelected = true;
 					break;
 				}
 			}
-			if (!speakerChanged && MediaHandlers.Microphones.Count > 0)
+			if (!deviceSelected && MediaHandlers.Microphones.Count > 0)
 			{
 				Microphone = MediaHandlers.Microphones[0];
 			}
 
 			// camera
 			CameraName = _settingsHelper.Settings.MediaSettings.SelectedCameraName;
-			speakerChanged = false;
+			deviceSelected = false;
 			foreach (VideoDeviceInfo camera in MediaHandlers.Cameras)
 			{
 				if (camera.Name == CameraName)
 				{
 					Camera = camera;
-					speakerChanged = true;
+					deviceSelected = true;
 					break;
 				}
 			}
-			if (!speakerChanged && MediaHandlers.Cameras.Count > 0)
+			if (!deviceSelected && MediaHandlers.Cameras.Count > 0)
 			{
 				Camera = MediaHandlers.Cameras[0];
 			}
@@ -939,7 +939,7 @@ namespace GUI.ViewModel
 			IoC.Instance.Resolve<INotificationHelper>().NotifyChange(value, notificationType);
 		}
 
-		private void NoficationSettingsRead()
+		private void NotificationSettingsRead()
 		{
 			NotificationSettingsModel settings = _settingsHelper.Settings.NotificationSettings;
 			_isShowNotifications = settings.IsShowNotifications;

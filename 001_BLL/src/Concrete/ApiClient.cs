@@ -56,7 +56,7 @@ namespace BLL.Concrete
         public virtual async Task<CustomsModel> GetCustomsGetAsync(string name, int? plan)
         {
             RestRequest request = GetCustomsGetRequest(name, plan);
-            IRestResponse<CommonResponse<CustomsModel>> response = await ExcecuteCommonAsync<CustomsModel>(request).ConfigureAwait(false);
+            IRestResponse<CommonResponse<CustomsModel>> response = await ExecuteCommonAsync<CustomsModel>(request).ConfigureAwait(false);
             return response.Data.Data;
         }
 
@@ -149,7 +149,7 @@ namespace BLL.Concrete
         public virtual async Task<IEnumerable<CdrsModel>> GetCdrsListAsync([CanBeNull] DateTime? start = null, [CanBeNull] DateTime? end = null, [CanBeNull] string calling = null, [CanBeNull] string called = null, CdrsStatus status = CdrsStatus.Full, CdrsDirection direction = CdrsDirection.All)
         {
             IRestRequest request = GetCdrsListRequest(start, end, calling, called, status, direction);
-            IRestResponse<CommonResponse<List<CdrsModel>>> response = await ExcecuteCommonAsync<List<CdrsModel>>(request).ConfigureAwait(false);
+            IRestResponse<CommonResponse<List<CdrsModel>>> response = await ExecuteCommonAsync<List<CdrsModel>>(request).ConfigureAwait(false);
             return response.Data.Data;
         }
 
@@ -211,13 +211,13 @@ namespace BLL.Concrete
 
         #endregion
 
-        #region Excecute methods
+        #region Execute methods
 
         /// <summary>
         /// Only 200, 201 and 202 count as success; every other HTTP status, including other 2xx
         /// codes, becomes an ApiException carrying the raw response.
         /// </summary>
-        protected virtual IRestResponse Excecute(IRestRequest request)
+        protected virtual IRestResponse Execute(IRestRequest request)
         {
             IRestResponse response = Client.Execute(request);
             switch (response.StatusCode)
@@ -231,7 +231,7 @@ namespace BLL.Concrete
             }
         }
 
-        protected virtual async Task<IRestResponse> ExcecuteAsync(IRestRequest request)
+        protected virtual async Task<IRestResponse> ExecuteAsync(IRestRequest request)
         {
             try
             {
@@ -253,7 +253,7 @@ namespace BLL.Concrete
             }
         }
 
-        protected virtual IRestResponse<T> Excecute<T>(IRestRequest request) where T : new()
+        protected virtual IRestResponse<T> Execute<T>(IRestRequest request) where T : new()
         {
             IRestResponse<T> response = Client.Execute<T>(request);
             switch (response.StatusCode)
@@ -267,7 +267,7 @@ namespace BLL.Concrete
             }
         }
 
-        protected virtual async Task<IRestResponse<T>> ExcecuteAsync<T>(IRestRequest request) where T : new()
+        protected virtual async Task<IRestResponse<T>> ExecuteAsync<T>(IRestRequest request) where T : new()
         {
             try
             {
@@ -291,9 +291,9 @@ namespace BLL.Concrete
 
         protected readonly ILogger Logger = LogManager.GetCurrentClassLogger();
 
-        protected virtual IRestResponse<CommonResponse<T>> ExcecuteCommon<T>(IRestRequest request)
+        protected virtual IRestResponse<CommonResponse<T>> ExecuteCommon<T>(IRestRequest request)
         {
-            IRestResponse<CommonResponse<T>> response = Excecute<CommonResponse<T>>(request);
+            IRestResponse<CommonResponse<T>> response = Execute<CommonResponse<T>>(request);
             Exception ex = HandleError<T>(response);
             if (ex != null)
             {
@@ -307,9 +307,9 @@ namespace BLL.Concrete
         /// When isHandleException is true, a non-success code inside the body is logged and thrown;
         /// when false the caller must inspect the response codes itself.
         /// </summary>
-        protected virtual async Task<IRestResponse<CommonResponse<T>>> ExcecuteCommonAsync<T>(IRestRequest request, bool isHandleException = true)
+        protected virtual async Task<IRestResponse<CommonResponse<T>>> ExecuteCommonAsync<T>(IRestRequest request, bool isHandleException = true)
         {
-            IRestResponse<CommonResponse<T>> response = await ExcecuteAsync<CommonResponse<T>>(request).ConfigureAwait(false);
+            IRestResponse<CommonResponse<T>> response = await ExecuteAsync<CommonResponse<T>>(request).ConfigureAwait(false);
             if (isHandleException)
             {
                 Exception ex = HandleError<T>(response);
@@ -325,9 +325,9 @@ namespace BLL.Concrete
             return response;
         }
 
-        protected virtual async Task<IRestResponse<CommonResponse>> ExcecuteCommonAsync(IRestRequest request, bool isHandleException = true)
+        protected virtual async Task<IRestResponse<CommonResponse>> ExecuteCommonAsync(IRestRequest request, bool isHandleException = true)
         {
-            IRestResponse<CommonResponse> response = await ExcecuteAsync<CommonResponse>(request).ConfigureAwait(false);
+            IRestResponse<CommonResponse> response = await ExecuteAsync<CommonResponse>(request).ConfigureAwait(false);
             if (isHandleException)
             {
                 Exception ex = HandleError(response);
@@ -351,7 +351,7 @@ namespace BLL.Concrete
 
         protected virtual Exception HandleError(IRestResponse<CommonResponse> response)
         {
-            // A null response comes from a cancelled request in ExcecuteAsync, so cancellation
+            // A null response comes from a cancelled request in ExecuteAsync, so cancellation
             // is reported as such instead of reaching the caller as a null response.
             if (response == null)
             {
@@ -396,7 +396,7 @@ namespace BLL.Concrete
         public virtual async Task<IEnumerable<MessageModel>> GetMessagesListAsync([NotNull] string mailbox, [NotNull] string folder, [CanBeNull] DateTime? start = null, [CanBeNull] DateTime? end = null)
         {
             IRestRequest request = GetMessagesListRequest(mailbox, folder, start, end);
-            IRestResponse<CommonResponse<List<MessageModel>>> response = await ExcecuteCommonAsync<List<MessageModel>>(request).ConfigureAwait(false);
+            IRestResponse<CommonResponse<List<MessageModel>>> response = await ExecuteCommonAsync<List<MessageModel>>(request).ConfigureAwait(false);
             return response.Data.Data;
         }
 
@@ -426,7 +426,7 @@ namespace BLL.Concrete
         public virtual async Task<Message> GetMessagesGetAsync([NotNull] string mailbox, [NotNull] string folder, [NotNull] string message, [CanBeNull] int? customer = null)
         {
             IRestRequest request = GetMessagesGetRequest(mailbox, folder, message, customer);
-            IRestResponse<CommonResponse<Message>> response = await ExcecuteCommonAsync<Message>(request).ConfigureAwait(false);
+            IRestResponse<CommonResponse<Message>> response = await ExecuteCommonAsync<Message>(request).ConfigureAwait(false);
             return response.Data.Data;
         }
 
@@ -451,7 +451,7 @@ namespace BLL.Concrete
         public virtual async Task MessagesCopyAsync([NotNull] string smailbox, [NotNull] string sfolder, [NotNull] string dmailbox, [NotNull] string dfolder, [NotNull] IEnumerable<string> messages)
         {
             IRestRequest request = GetMessagesCopyRequest(smailbox, sfolder, dmailbox, dfolder, messages);
-            await ExcecuteCommonAsync(request).ConfigureAwait(false);
+            await ExecuteCommonAsync(request).ConfigureAwait(false);
         }
 
         [NotNull]
@@ -473,7 +473,7 @@ namespace BLL.Concrete
         public virtual async Task MessagesDeleteAsync([NotNull] string mailbox, [NotNull] string folder, [NotNull] IEnumerable<string> messages, [CanBeNull] int? customer = null)
         {
             IRestRequest request = GetMessagesDeleteRequest(mailbox, folder, messages, customer);
-            await ExcecuteCommonAsync(request).ConfigureAwait(false);
+            await ExecuteCommonAsync(request).ConfigureAwait(false);
         }
 
         [NotNull]
@@ -500,7 +500,7 @@ namespace BLL.Concrete
         public virtual IEnumerable<PageGroupModel> GetPageGroupsList()
         {
             IRestRequest request = GetPageGroupsListRequest();
-            IRestResponse<CommonResponse<List<PageGroupModel>>> response = ExcecuteCommon<List<PageGroupModel>>(request);
+            IRestResponse<CommonResponse<List<PageGroupModel>>> response = ExecuteCommon<List<PageGroupModel>>(request);
             return response.Data.Data;
         }
 
@@ -508,7 +508,7 @@ namespace BLL.Concrete
         public virtual async Task<IEnumerable<PageGroupModel>> GetPageGroupsListAsync()
         {
             IRestRequest request = GetPageGroupsListRequest();
-            IRestResponse<CommonResponse<List<PageGroupModel>>> response = await ExcecuteCommonAsync<List<PageGroupModel>>(request).ConfigureAwait(false);
+            IRestResponse<CommonResponse<List<PageGroupModel>>> response = await ExecuteCommonAsync<List<PageGroupModel>>(request).ConfigureAwait(false);
             return response.Data.Data;
         }
 
@@ -528,7 +528,7 @@ namespace BLL.Concrete
         public virtual IEnumerable<PatternMenuModel> GetPatternMenusList()
         {
             IRestRequest request = GetPatternMenusListRequest();
-            IRestResponse<CommonResponse<List<PatternMenuModel>>> response = ExcecuteCommon<List<PatternMenuModel>>(request);
+            IRestResponse<CommonResponse<List<PatternMenuModel>>> response = ExecuteCommon<List<PatternMenuModel>>(request);
             return response.Data.Data;
         }
 
@@ -536,7 +536,7 @@ namespace BLL.Concrete
         public virtual async Task<IEnumerable<PatternMenuModel>> GetPatternMenusListAsync()
         {
             IRestRequest request = GetPatternMenusListRequest();
-            IRestResponse<CommonResponse<List<PatternMenuModel>>> response = await ExcecuteCommonAsync<List<PatternMenuModel>>(request).ConfigureAwait(false);
+            IRestResponse<CommonResponse<List<PatternMenuModel>>> response = await ExecuteCommonAsync<List<PatternMenuModel>>(request).ConfigureAwait(false);
             return response.Data.Data;
         }
 
@@ -555,7 +555,7 @@ namespace BLL.Concrete
         public virtual async Task<UserModel> GetUserLoginAsync([NotNull] string username, [NotNull] string password)
         {
             RestRequest request = GetUserLoginRequest(username, password);
-            IRestResponse<CommonResponse<UserModel>> response = await ExcecuteCommonAsync<UserModel>(request).ConfigureAwait(false);
+            IRestResponse<CommonResponse<UserModel>> response = await ExecuteCommonAsync<UserModel>(request).ConfigureAwait(false);
             return response.Data.Data;
         }
 
@@ -577,7 +577,7 @@ namespace BLL.Concrete
         public virtual IEnumerable<UnlimitedAccessModel> GetUnlimitedList()
         {
             IRestRequest request = GetUnlimitedListRequest();
-            IRestResponse<CommonResponse<List<UnlimitedAccessModel>>> response = ExcecuteCommon<List<UnlimitedAccessModel>>(request);
+            IRestResponse<CommonResponse<List<UnlimitedAccessModel>>> response = ExecuteCommon<List<UnlimitedAccessModel>>(request);
             return response.Data.Data;
         }
 
@@ -585,7 +585,7 @@ namespace BLL.Concrete
         public virtual async Task<IEnumerable<UnlimitedAccessModel>> GetUnlimitedListAsync()
         {
             IRestRequest request = GetUnlimitedListRequest();
-            IRestResponse<CommonResponse<List<UnlimitedAccessModel>>> response = await this.ExcecuteCommonAsync<List<UnlimitedAccessModel>>(request).ConfigureAwait(false);
+            IRestResponse<CommonResponse<List<UnlimitedAccessModel>>> response = await this.ExecuteCommonAsync<List<UnlimitedAccessModel>>(request).ConfigureAwait(false);
             return response.Data.Data;
         }
 
@@ -605,7 +605,7 @@ namespace BLL.Concrete
         public virtual IEnumerable<SIPAddressModel> GetAddressesList([CanBeNull] int? customer = null)
         {
             IRestRequest request = GetAddressesListRequest(customer);
-            IRestResponse<CommonResponse<List<SIPAddressModel>>> response = ExcecuteCommon<List<SIPAddressModel>>(request);
+            IRestResponse<CommonResponse<List<SIPAddressModel>>> response = ExecuteCommon<List<SIPAddressModel>>(request);
             return response.Data.Data;
         }
 
@@ -613,7 +613,7 @@ namespace BLL.Concrete
         public virtual async Task<IEnumerable<SIPAddressModel>> GetAddressesListAsync([CanBeNull] int? customer = null)
         {
             IRestRequest request = GetAddressesListRequest(customer);
-            IRestResponse<CommonResponse<List<SIPAddressModel>>> response = await ExcecuteCommonAsync<List<SIPAddressModel>>(request).ConfigureAwait(false);
+            IRestResponse<CommonResponse<List<SIPAddressModel>>> response = await ExecuteCommonAsync<List<SIPAddressModel>>(request).ConfigureAwait(false);
             return response.Data.Data;
         }
 
@@ -638,7 +638,7 @@ namespace BLL.Concrete
         public virtual IEnumerable<QueueModel> GetQueuesList()
         {
             IRestRequest request = GetQueuesListRequest();
-            IRestResponse<CommonResponse<List<QueueModel>>> response = ExcecuteCommon<List<QueueModel>>(request);
+            IRestResponse<CommonResponse<List<QueueModel>>> response = ExecuteCommon<List<QueueModel>>(request);
             return response.Data.Data;
         }
 
@@ -646,7 +646,7 @@ namespace BLL.Concrete
         public virtual async Task<IEnumerable<QueueModel>> GetQueuesListAsync()
         {
             IRestRequest request = GetQueuesListRequest();
-            IRestResponse<CommonResponse<List<QueueModel>>> response = await ExcecuteCommonAsync<List<QueueModel>>(request).ConfigureAwait(false);
+            IRestResponse<CommonResponse<List<QueueModel>>> response = await ExecuteCommonAsync<List<QueueModel>>(request).ConfigureAwait(false);
             return response.Data.Data;
         }
 
@@ -666,7 +666,7 @@ namespace BLL.Concrete
         public virtual IEnumerable<PluginModel> GetPluginsList([CanBeNull] bool? available = null)
         {
             IRestRequest request = GetPluginsListRequest(available);
-            IRestResponse<CommonResponse<List<PluginModel>>> response = ExcecuteCommon<List<PluginModel>>(request);
+            IRestResponse<CommonResponse<List<PluginModel>>> response = ExecuteCommon<List<PluginModel>>(request);
             return response.Data.Data;
         }
 
@@ -674,7 +674,7 @@ namespace BLL.Concrete
         public virtual async Task<IEnumerable<PluginModel>> GetPluginsListAsync([CanBeNull] bool? available = null)
         {
             IRestRequest request = GetPluginsListRequest(available);
-            IRestResponse<CommonResponse<List<PluginModel>>> response = await ExcecuteCommonAsync<List<PluginModel>>(request).ConfigureAwait(false);
+            IRestResponse<CommonResponse<List<PluginModel>>> response = await ExecuteCommonAsync<List<PluginModel>>(request).ConfigureAwait(false);
             return response.Data.Data;
         }
 
@@ -700,7 +700,7 @@ namespace BLL.Concrete
         public virtual IEnumerable<NumberModel> GetNumbersList()
         {
             IRestRequest request = GetNumbersListRequest();
-            IRestResponse<CommonResponse<List<NumberModel>>> response = ExcecuteCommon<List<NumberModel>>(request);
+            IRestResponse<CommonResponse<List<NumberModel>>> response = ExecuteCommon<List<NumberModel>>(request);
             return response.Data.Data;
         }
 
@@ -708,7 +708,7 @@ namespace BLL.Concrete
         public virtual async Task<IEnumerable<NumberModel>> GetNumbersListAsync()
         {
             IRestRequest request = GetNumbersListRequest();
-            IRestResponse<CommonResponse<List<NumberModel>>> response = await ExcecuteCommonAsync<List<NumberModel>>(request).ConfigureAwait(false);
+            IRestResponse<CommonResponse<List<NumberModel>>> response = await ExecuteCommonAsync<List<NumberModel>>(request).ConfigureAwait(false);
             return response.Data.Data;
         }
 
@@ -727,7 +727,7 @@ namespace BLL.Concrete
         public virtual async Task<IEnumerable<PhoneLineModel>> GetPhonesListAsync()
         {
             IRestRequest request = GetPhonesListRequest();
-            IRestResponse<CommonResponse<List<PhoneLineModel>>> response = await ExcecuteCommonAsync<List<PhoneLineModel>>(request).ConfigureAwait(false);
+            IRestResponse<CommonResponse<List<PhoneLineModel>>> response = await ExecuteCommonAsync<List<PhoneLineModel>>(request).ConfigureAwait(false);
             return response.Data.Data;
         }
 
@@ -735,7 +735,7 @@ namespace BLL.Concrete
         public virtual async Task<IEnumerable<PhoneLineModel>> GetPhonesListPanelAsync()
         {
             IRestRequest request = GetPhonesListPanelRequest();
-            IRestResponse<CommonResponse<List<PhoneLineModel>>> response = await ExcecuteCommonAsync<List<PhoneLineModel>>(request).ConfigureAwait(false);
+            IRestResponse<CommonResponse<List<PhoneLineModel>>> response = await ExecuteCommonAsync<List<PhoneLineModel>>(request).ConfigureAwait(false);
             return response.Data.Data;
         }
 
@@ -743,7 +743,7 @@ namespace BLL.Concrete
         public virtual async Task<PhoneLineModel> GetPhonesGetAsync([NotNull] string name)
         {
             IRestRequest request = GetPhonesGetRequest(name);
-            IRestResponse<CommonResponse<PhoneLineModel>> response = await ExcecuteCommonAsync<PhoneLineModel>(request).ConfigureAwait(false);
+            IRestResponse<CommonResponse<PhoneLineModel>> response = await ExecuteCommonAsync<PhoneLineModel>(request).ConfigureAwait(false);
             return response.Data.Data;
         }
 
@@ -780,7 +780,7 @@ namespace BLL.Concrete
         public virtual async Task<IEnumerable<CallModel>> GetCallsActiveListPanelAsync([CanBeNull] int? customer = null)
         {
             IRestRequest request = GetCallsActiveListPanelRequest(customer);
-            IRestResponse<CommonResponse<List<CallModel>>> response = await ExcecuteCommonAsync<List<CallModel>>(request).ConfigureAwait(false);
+            IRestResponse<CommonResponse<List<CallModel>>> response = await ExecuteCommonAsync<List<CallModel>>(request).ConfigureAwait(false);
             return response.Data.Data;
         }
 
@@ -790,7 +790,7 @@ namespace BLL.Concrete
             IRestRequest request = GetCallsHangupRequest(callid, uniqueid);
             // Exception handling is turned off so a failed hangup reports its first response code
             // instead of throwing; 0 means the server sent no response entries.
-            IRestResponse<CommonResponse> response = await ExcecuteCommonAsync(request, false).ConfigureAwait(false);
+            IRestResponse<CommonResponse> response = await ExecuteCommonAsync(request, false).ConfigureAwait(false);
             return response?.Data.Responses.FirstOrDefault()?.Code ?? 0;
         }
 
@@ -800,7 +800,7 @@ namespace BLL.Concrete
             IRestRequest request = GetCallsRedirectRequest(uniqueid, cnumber, ctype);
             // As with hangup, the first server code is returned rather than thrown, and 0 means no
             // entries came back.
-            IRestResponse<CommonResponse> response = await ExcecuteCommonAsync(request, false).ConfigureAwait(false);
+            IRestResponse<CommonResponse> response = await ExecuteCommonAsync(request, false).ConfigureAwait(false);
             return response?.Data.Responses.FirstOrDefault()?.Code ?? 0;
         }
 
@@ -810,7 +810,7 @@ namespace BLL.Concrete
             IRestRequest request = GetCallsMakeRequest(makeCallModel);
             // The call list in the data is not read; only the first response code is returned,
             // with 0 when there is none.
-            IRestResponse<CommonResponse<List<CallModel>>> response = await ExcecuteCommonAsync<List<CallModel>>(request, false).ConfigureAwait(false);
+            IRestResponse<CommonResponse<List<CallModel>>> response = await ExecuteCommonAsync<List<CallModel>>(request, false).ConfigureAwait(false);
             return response?.Data.Responses.FirstOrDefault()?.Code ?? 0;
         }
 
@@ -896,7 +896,7 @@ namespace BLL.Concrete
         public virtual async Task<IEnumerable<ConferenceModel>> GetConferencesListAsync()
         {
             IRestRequest request = GetConferencesListRequest();
-            IRestResponse<CommonResponse<List<ConferenceModel>>> response = await ExcecuteCommonAsync<List<ConferenceModel>>(request).ConfigureAwait(false);
+            IRestResponse<CommonResponse<List<ConferenceModel>>> response = await ExecuteCommonAsync<List<ConferenceModel>>(request).ConfigureAwait(false);
             return response.Data.Data;
         }
 
@@ -916,7 +916,7 @@ namespace BLL.Concrete
         public virtual IEnumerable<FeatureCodeModel> GetCodesList()
         {
             IRestRequest request = GetCodesListRequest();
-            IRestResponse<CommonResponse<List<FeatureCodeModel>>> response = ExcecuteCommon<List<FeatureCodeModel>>(request);
+            IRestResponse<CommonResponse<List<FeatureCodeModel>>> response = ExecuteCommon<List<FeatureCodeModel>>(request);
             return response.Data.Data;
         }
 
@@ -924,7 +924,7 @@ namespace BLL.Concrete
         public virtual async Task<IEnumerable<FeatureCodeModel>> GetCodesListAsync()
         {
             IRestRequest request = GetCodesListRequest();
-            IRestResponse<CommonResponse<List<FeatureCodeModel>>> response = await ExcecuteCommonAsync<List<FeatureCodeModel>>(request).ConfigureAwait(false);
+            IRestResponse<CommonResponse<List<FeatureCodeModel>>> response = await ExecuteCommonAsync<List<FeatureCodeModel>>(request).ConfigureAwait(false);
             return response.Data.Data;
         }
 
@@ -944,7 +944,7 @@ namespace BLL.Concrete
         public virtual FeatureNameModel GetFeatureName([NotNull] string type, [NotNull] string number)
         {
             IRestRequest request = GetFeaturesGetRequest(type, number);
-            IRestResponse<CommonResponse<FeatureNameModel>> response = ExcecuteCommon<FeatureNameModel>(request);
+            IRestResponse<CommonResponse<FeatureNameModel>> response = ExecuteCommon<FeatureNameModel>(request);
             return response.Data.Data;
         }
 
@@ -952,7 +952,7 @@ namespace BLL.Concrete
         public virtual async Task<FeatureNameModel> GetFeatureNameAsync(string type, string number)
         {
             IRestRequest request = GetFeaturesGetRequest(type, number);
-            IRestResponse<CommonResponse<FeatureNameModel>> response = await ExcecuteCommonAsync<FeatureNameModel>(request).ConfigureAwait(false);
+            IRestResponse<CommonResponse<FeatureNameModel>> response = await ExecuteCommonAsync<FeatureNameModel>(request).ConfigureAwait(false);
             return response.Data.Data;
         }
 
@@ -973,7 +973,7 @@ namespace BLL.Concrete
         public virtual async Task<IEnumerable<HuntGroupModel>> GetHuntGroupsListAsync()
         {
             IRestRequest request = GetHuntGroupsListRequest();
-            IRestResponse<CommonResponse<List<HuntGroupModel>>> response = await ExcecuteCommonAsync<List<HuntGroupModel>>(request).ConfigureAwait(false);
+            IRestResponse<CommonResponse<List<HuntGroupModel>>> response = await ExecuteCommonAsync<List<HuntGroupModel>>(request).ConfigureAwait(false);
             return response.Data.Data;
         }
 
@@ -992,7 +992,7 @@ namespace BLL.Concrete
         public virtual async Task<IEnumerable<IVRModel>> GetIvrsListAsync()
         {
             IRestRequest request = GetIvrsListRequest();
-            IRestResponse<CommonResponse<List<IVRModel>>> response = await ExcecuteCommonAsync<List<IVRModel>>(request).ConfigureAwait(false);
+            IRestResponse<CommonResponse<List<IVRModel>>> response = await ExecuteCommonAsync<List<IVRModel>>(request).ConfigureAwait(false);
             return response.Data.Data;
         }
 
@@ -1012,7 +1012,7 @@ namespace BLL.Concrete
         public virtual IEnumerable<MailboxModel> GetMailboxesList()
         {
             IRestRequest request = GetMailboxesListRequest();
-            IRestResponse<CommonResponse<List<MailboxModel>>> response = ExcecuteCommon<List<MailboxModel>>(request);
+            IRestResponse<CommonResponse<List<MailboxModel>>> response = ExecuteCommon<List<MailboxModel>>(request);
             return response.Data.Data;
         }
 
@@ -1020,7 +1020,7 @@ namespace BLL.Concrete
         public virtual async Task<IEnumerable<MailboxModel>> GetMailboxesListAsync()
         {
             IRestRequest request = GetMailboxesListRequest();
-            IRestResponse<CommonResponse<List<MailboxModel>>> response = await ExcecuteCommonAsync<List<MailboxModel>>(request).ConfigureAwait(false);
+            IRestResponse<CommonResponse<List<MailboxModel>>> response = await ExecuteCommonAsync<List<MailboxModel>>(request).ConfigureAwait(false);
             return response.Data.Data;
         }
 

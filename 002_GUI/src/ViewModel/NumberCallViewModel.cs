@@ -207,9 +207,8 @@ namespace GUI.ViewModel
         /// </summary>
         private async Task RefreshAsync()
         {
-            var numberPanelList = await _numberHelper.GetNumberPanelListAsync().ConfigureAwait(false);
+            var phoneNumberList = await _numberHelper.GetNumberPanelListAsync().ConfigureAwait(false);
 
-            var phoneNumberList = numberPanelList;
             Application.Current.Dispatcher.Invoke((() =>
             {
                 // The collection is cleared before the selections are re-picked. A bound selector

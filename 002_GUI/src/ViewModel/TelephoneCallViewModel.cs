@@ -209,10 +209,8 @@ namespace GUI.ViewModel
         /// </summary>
         private async void Refresh()
         {
-            var phonesList = await _phoneHelper.GetPhonesListAsync();
-            var phoneLineList = phonesList;
-            var numberPanelList = await _numberHelper.GetNumberPanelListAsync();
-            var phoneNumberList = numberPanelList;
+            var phoneLineList = await _phoneHelper.GetPhonesListAsync();
+            var phoneNumberList = await _numberHelper.GetNumberPanelListAsync();
             Application.Current.Dispatcher.Invoke((() =>
             {
                 var selectedPhoneLine = PhoneLine;
@@ -235,11 +233,9 @@ namespace GUI.ViewModel
         /// </summary>
         private async Task RefreshAsync()
         {
-            var telephonesList = await _phoneHelper.GetPhonesListAsync().ConfigureAwait(false);
-            var phoneLines = telephonesList;
+            var phoneLines = await _phoneHelper.GetPhonesListAsync().ConfigureAwait(false);
            
-            var numberPanelList = await _numberHelper.GetNumberPanelListAsync().ConfigureAwait(false);
-            var phoneNumbers = numberPanelList;
+            var phoneNumbers = await _numberHelper.GetNumberPanelListAsync().ConfigureAwait(false);
             Application.Current.Dispatcher.Invoke((() =>
             {
                 var selectedPhoneLine = PhoneLine;

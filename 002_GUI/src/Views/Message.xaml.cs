@@ -88,7 +88,7 @@ namespace GUI.Views
 
         private void Pause_CanExecute(object sender, CanExecuteRoutedEventArgs e)
         {
-            e.CanExecute = e.CanExecute = mediaPlayer != null && _messageViewModel != null && _messageViewModel.CurrentPlaying != null && !_messageViewModel.CurrentPlaying.IsPaused;
+            e.CanExecute = mediaPlayer != null && _messageViewModel != null && _messageViewModel.CurrentPlaying != null && !_messageViewModel.CurrentPlaying.IsPaused;
         }
 
         private void Pause_Executed(object sender, ExecutedRoutedEventArgs e)

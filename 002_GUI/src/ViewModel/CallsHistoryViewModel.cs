@@ -285,11 +285,11 @@ namespace GUI.ViewModel
                 // The list is cleared after the await, just before the rows are added, so that of
                 // two loads running at once the later reply replaces the earlier one's rows.
                 Collection.Clear();
-                foreach (var phoneModel in items)
+                foreach (var cdrsModel in items)
                 {
                     // The rounding setting is applied to each row after its constructor has set
                     // the default of 2.
-                    Collection.Add(new CdrsViewModel(phoneModel)
+                    Collection.Add(new CdrsViewModel(cdrsModel)
                     {
                         CostRound = _settingsHelper.Settings.CallHistorySettings.CostRound
                     });

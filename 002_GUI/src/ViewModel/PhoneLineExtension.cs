@@ -14,7 +14,7 @@ namespace GUI.ViewModel
 
     {
 
-        public static Task RegisterPhoneLineAsync(this ISoftPhone softphone, IPhoneLine _phoneLine)
+        public static Task RegisterPhoneLineAsync(this ISoftPhone softphone, IPhoneLine phoneLine)
 
         {
 
@@ -32,7 +32,7 @@ namespace GUI.ViewModel
 
                     tcs.SetResult(args.State);
 
-                    if (eh != null) _phoneLine.RegistrationStateChanged -= eh;
+                    if (eh != null) phoneLine.RegistrationStateChanged -= eh;
 
                 }
 
@@ -41,15 +41,15 @@ namespace GUI.ViewModel
                 {
                     tcs.SetException(new System.Exception(args.ReasonPhrase));
 
-                    if (eh != null) _phoneLine.RegistrationStateChanged -= eh;
+                    if (eh != null) phoneLine.RegistrationStateChanged -= eh;
 
                 }
 
             };
 
-            _phoneLine.RegistrationStateChanged += eh;
+            phoneLine.RegistrationStateChanged += eh;
 
-            softphone.RegisterPhoneLine(_phoneLine);
+            softphone.RegisterPhoneLine(phoneLine);
 
             return tcs.Task;
 

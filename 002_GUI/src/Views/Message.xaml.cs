@@ -16,38 +16,38 @@ namespace GUI.Views
         /// Resolved from the locator on every access, keyed by ViewModelLocator.CurrentKey, so the
         /// instance used can change if that key changes.
         /// </summary>
-        private MessageViewModel _messageViewModel => ServiceLocator.Current.GetInstance<MessageViewModel>(ViewModelLocator.CurrentKey);
+        private MessageViewModel MessageViewModel => ServiceLocator.Current.GetInstance<MessageViewModel>(ViewModelLocator.CurrentKey);
         
         public  Message()
         {
             InitializeComponent();
-            DataContext = _messageViewModel;
+            DataContext = MessageViewModel;
 
             // Polls once per second; the slider and label lag real position by up to a second.
             var timer = new DispatcherTimer { Interval = TimeSpan.FromSeconds(1) };
             timer.Tick += timer_Tick;
             timer.Start();
 
-            _messageViewModel.PlayRequested += (sender, e) =>
+            MessageViewModel.PlayRequested += (sender, e) =>
             {
                 mediaPlayer.Play();
                 _mediaPlayerIsPlaying = true;
             };
 
-            _messageViewModel.PauseRequested += (sender, e) =>
+            MessageViewModel.PauseRequested += (sender, e) =>
             {
                 mediaPlayer.Pause();
                 _mediaPlayerIsPlaying = false;
             };
 
-            _messageViewModel.StopRequested += (sender, e) => Stop();
+            MessageViewModel.StopRequested += (sender, e) => Stop();
 
             // On end, the player rewinds and the view model's state is cleared so a new play
             // starts from zero.
             mediaPlayer.MediaEnded += (sender, args) =>
             {
                 Stop();
-                _messageViewModel.ClearState();
+                MessageViewModel.ClearState();
             };
         }
 
@@ -76,25 +76,25 @@ namespace GUI.Views
         {
             // Play is enabled only when a message is selected and paused; Pause_CanExecute
             // requires the opposite.
-            e.CanExecute = mediaPlayer != null && _messageViewModel != null && _messageViewModel.CurrentPlaying != null && _messageViewModel.CurrentPlaying.IsPaused;
+            e.CanExecute = mediaPlayer != null && MessageViewModel != null && MessageViewModel.CurrentPlaying != null && MessageViewModel.CurrentPlaying.IsPaused;
         }
 
         private void Play_Executed(object sender, ExecutedRoutedEventArgs e)
         {
             mediaPlayer.Play();
-            _messageViewModel.Play(null);
+            MessageViewModel.Play(null);
             _mediaPlayerIsPlaying = true;
         }
 
         private void Pause_CanExecute(object sender, CanExecuteRoutedEventArgs e)
         {
-            e.CanExecute = mediaPlayer != null && _messageViewModel != null && _messageViewModel.CurrentPlaying != null && !_messageViewModel.CurrentPlaying.IsPaused;
+            e.CanExecute = mediaPlayer != null && MessageViewModel != null && MessageViewModel.CurrentPlaying != null && !MessageViewModel.CurrentPlaying.IsPaused;
         }
 
         private void Pause_Executed(object sender, ExecutedRoutedEventArgs e)
         {
             mediaPlayer.Pause();
-            _messageViewModel.Pause();
+            MessageViewModel.Pause();
             _mediaPlayerIsPlaying = false;
         }
 

@@ -775,7 +775,7 @@ namespace GUI.ViewModel
             };
             groupDetailsWindow.ShowDialog();
 
-            if (!vm.IsApplyed) return;
+            if (!vm.IsApplied) return;
             ViewSources.Add(new PhoneLinesGroupContainerViewModel(vm.Model));
             _settingsHelper.Settings.LayoutSettings.LayoutSettingsList.Add(vm.Model);
         }

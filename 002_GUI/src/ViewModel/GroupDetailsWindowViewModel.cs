@@ -47,7 +47,7 @@ namespace GUI.ViewModel
             }
         }
 
-        public bool IsApplyed
+        public bool IsApplied
         {
             get; protected set;
         }
@@ -58,7 +58,7 @@ namespace GUI.ViewModel
 
         protected virtual void OnCancelCommand(Window window)
         {
-            // Cancel leaves IsApplyed false but does not undo Name edits, because Name writes
+            // Cancel leaves IsApplied false but does not undo Name edits, because Name writes
             // straight into the shared LayoutModel.
             window.Close();
         }
@@ -66,7 +66,7 @@ namespace GUI.ViewModel
         protected virtual void OnApplyCommand(Window window)
         {
             // Set before closing, so code reacting to the close sees the applied state.
-            IsApplyed = true;
+            IsApplied = true;
             window.Close();
         }
     }

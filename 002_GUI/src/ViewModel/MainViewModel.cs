@@ -421,9 +421,9 @@ namespace GUI.ViewModel
 
         {
 
-            var winSettins = _settingsHelper.GetWindowSettings();
+            var windowSettings = _settingsHelper.GetWindowSettings();
 
-            if (winSettins == null || !winSettins.IsAllValuesSet)
+            if (windowSettings == null || !windowSettings.IsAllValuesSet)
 
             {
 
@@ -441,7 +441,7 @@ namespace GUI.ViewModel
 
                 {
 
-                    if (winSettins.IsMaximized)
+                    if (windowSettings.IsMaximized)
 
                     {
 
@@ -453,21 +453,21 @@ namespace GUI.ViewModel
 
                     {
 
-                        if (winSettins.Width != null)
+                        if (windowSettings.Width != null)
 
-                            window.Width = (double)winSettins.Width;
+                            window.Width = (double)windowSettings.Width;
 
-                        if (winSettins.Height != null)
+                        if (windowSettings.Height != null)
 
-                            window.Height = (double)winSettins.Height;
+                            window.Height = (double)windowSettings.Height;
 
-                        if (winSettins.Top != null)
+                        if (windowSettings.Top != null)
 
-                            window.Top = (double)winSettins.Top;
+                            window.Top = (double)windowSettings.Top;
 
-                        if (winSettins.Left != null)
+                        if (windowSettings.Left != null)
 
-                            window.Left = (double)winSettins.Left;
+                            window.Left = (double)windowSettings.Left;
 
                     }
 

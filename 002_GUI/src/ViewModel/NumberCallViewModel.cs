@@ -57,7 +57,7 @@ namespace GUI.ViewModel
                 _callerIdOnSecondCall = _phoneNumbers.FirstOrDefault();
             }
 
-            CallComand = new RelayCommand(Call);
+            CallCommand = new RelayCommand(Call);
             // This starts a loop that never ends and is not awaited. Each instance created keeps
             // polling in the background.
             UpdateWithMediumPeriodLoopAsync().ConfigureAwait(false);
@@ -156,7 +156,7 @@ namespace GUI.ViewModel
                 RaisePropertyChanged("IsCallButtonEnabled");
             }
         }
-        public RelayCommand CallComand { get; set; }
+        public RelayCommand CallCommand { get; set; }
 
         public void Init()
         {

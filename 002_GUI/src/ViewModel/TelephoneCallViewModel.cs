@@ -55,7 +55,7 @@ namespace GUI.ViewModel
             _phoneLines = new ObservableCollection<PhoneLineModel>();
             _callers = new ObservableCollection<NumberModel>();
 
-            CallComand = new RelayCommand(Call);
+            CallCommand = new RelayCommand(Call);
 			// Init runs each time a MainWindowMessage arrives, which triggers an immediate
 			// refresh.
 			Messenger.Default.Register<MainWindowMessage>(this, WindowLoaded);
@@ -153,7 +153,7 @@ namespace GUI.ViewModel
                 RaisePropertyChanged("IsCallButtonEnabled");
             }
         }
-        public RelayCommand CallComand { get; set; }
+        public RelayCommand CallCommand { get; set; }
 
         public void Init()
         {

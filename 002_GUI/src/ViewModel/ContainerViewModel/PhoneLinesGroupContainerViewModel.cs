@@ -111,7 +111,7 @@ namespace GUI.ViewModel.ContainerViewModel
 
             // Name is copied back only when the user applied the dialog, and both the title and
             // the saved model are updated.
-            if (viewModel.IsApplyed)
+            if (viewModel.IsApplied)
             {
                 Text = Model.Name = viewModel.Name;
             }

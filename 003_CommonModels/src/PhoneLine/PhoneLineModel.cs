@@ -115,7 +115,7 @@ namespace Common.Models.PhoneLine
         /// A line with a Registered value other than 0 or 1 still counts as accessible unless DND
         /// is set.
         /// </summary>
-        public bool IsAccessable
+        public bool IsAccessible
         {
             get { return !IsDnD && !IsNotRegistered; }
         }
